@@ -9,6 +9,7 @@ using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using System.ComponentModel;
+using FenteRiaControl;
 
 namespace FenteRia
 {
@@ -1025,9 +1026,9 @@ namespace FenteRia
         }
         private void GetDisplayInfo(ref string pszDisplayInfo)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("select * from Win32_VideoController"));
             try
             {
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("select * from Win32_VideoController"));
                 foreach (ManagementObject obj3 in searcher.Get())
                 {
                     if ("" != pszDisplayInfo)
@@ -1086,9 +1087,39 @@ namespace FenteRia
         #endregion
 
         #region HELP EVENT
+        private void TSMIAbout_Click(object sender, EventArgs e)
+        {
+            Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+            string display_info = "";
+            string host_name = "", speed_type = "", serial_number = "";
+            string firmware_ver = "", fpga_ver = "";
+            this.GetDisplayInfo(ref display_info);
+            m_recorder_view.GetUSBHostInfo(ref host_name, ref speed_type, ref serial_number);
+            m_recorder_view.GetCameraVersionInfo(ref firmware_ver, ref fpga_ver);
+
+            FormMessage.ShowMessage("About FenteRia", string.Format(
+                "FenteRia {0}.{1}.{2}.{3}\n\nDisplay :         {4}\nUSB Host :       {5}\nUSB Speed :     {6}\nSerial Number : {7}\nFirmware :       {8}\nFPGA :             {9}",
+                version.Major, version.Minor, version.Build, version.Revision, display_info,
+                host_name, speed_type, serial_number, firmware_ver, fpga_ver));
+        }
         #endregion
 
         #region BACKGROUND WORKER
+        private void BWorkerSaveVideo_DoWork(object sender, DoWorkEventArgs e)
+        {
+            // Hook
+            m_now_video.SaveVideoProgressChanged += OnSaveVideoProgressChanged;
+
+            if (m_save_type == SaveType.BMP)
+            {
+                e.Result = m_now_video.SaveBmp(m_save_path, m_save_start, m_save_end);
+            }
+            else
+            {
+                string format = (m_save_type == SaveType.MP4) ? "mp4" : "mpeg";
+                e.Result = m_now_video.SaveVideo(m_save_path, m_save_start, m_save_end, m_save_frame_rate, format);
+            }
+        }
         private void BWorkerSaveVideo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // UnHook

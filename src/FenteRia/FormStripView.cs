@@ -5,6 +5,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using FenteRiaControl;
 
 namespace FenteRia
 {
@@ -319,6 +320,7 @@ namespace FenteRia
 
 		public void Save()
 		{
+			this.m_video_item.ZeroFrame = this.m_video_info.ZeroItem;
 			this.m_video_item.SaveExtraInfo();
 		}
 

@@ -376,7 +376,7 @@ namespace FenteRia
             {
                 m_time_line_type = value;
                 CTRLTimeLine.ShowType = (value == 0) ?
-                        ControlStripTimeLine.TicksType.Frame : ControlStripTimeLine.TicksType.Time;
+                        ControlStripTimeLine.TicksType.Time : ControlStripTimeLine.TicksType.Frame;
             }
         }
 

@@ -12,6 +12,7 @@ using System.Threading;
 using System.Management;
 using IUSBCamera;
 using HQ.Controls;
+using FenteRiaControl;
 
 namespace FenteRia
 {
