@@ -205,6 +205,7 @@ namespace FenteRia
             }
 
             UpdateImage(m_video_info.NowItem);
+            UpdateRangeInfo();
         }
         public void Stop()
         {
