@@ -116,8 +116,8 @@ namespace FenteRia.Tests
             return seen;
         }
 
-        /// <summary>does this while the modal window of that type is shown</summary>
-        public static void WhenShown<T>(Action<T> answer) where T : Form
+        /// <summary>does this while the modal window of that name is shown</summary>
+        public static void WhenShown(string name, Action<Form> answer)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
@@ -125,10 +125,10 @@ namespace FenteRia.Tests
             {
                 foreach (Form form in new List<Form>(OpenForms()))
                 {
-                    if (form is T && form.Visible)
+                    if (form.Name == name && form.Visible)
                     {
                         timer.Dispose();
-                        answer((T)form);
+                        answer(form);
                         return;
                     }
                 }
