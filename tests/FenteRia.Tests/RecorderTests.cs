@@ -169,7 +169,7 @@ namespace FenteRia.Tests
             Preview(20);
             m_form.Close();
             Assert.False(m_form.Visible);
-            Assert.True(Ui.Get<FormWait>(m_form, "m_wait_form").MessageStr.StartsWith("Application is closing"));
+            Assert.StartsWith("Application is closing", Ui.Get<FormWait>(m_form, "m_wait_form").MessageStr);
             Assert.True(Ui.Pump(() => m_form.IsDisposed));
             Assert.Equal(1, m_recorder.CheckIsEnableClose());
         }
