@@ -21,13 +21,9 @@ namespace FenteRia.Tests
             m_recorder = Ui.Get<FormRecorder>(m_form, "m_recorder_view");
         }
 
+        // each test that previews stops inside the test: xunit may call this on another thread than the window's
         public void Dispose()
         {
-            if (m_recorder.CheckIsEnableClose() == 0)
-            {
-                Ui.Call(m_recorder, "BtnStopSpeedGrab_Click", null, null);
-                Ui.Pump(() => m_recorder.CheckIsEnableClose() == 1);
-            }
             m_form.Dispose();
         }
 
