@@ -43,7 +43,7 @@ namespace FenteRia
             | System.Windows.Forms.AnchorStyles.Right)));
             this.LLMessage.Location = new System.Drawing.Point(12, 12);
             this.LLMessage.Name = "LLMessage";
-            this.LLMessage.Size = new System.Drawing.Size(376, 112);
+            this.LLMessage.Size = new System.Drawing.Size(376, 152);
             this.LLMessage.TabIndex = 0;
             this.LLMessage.Text = "-";
             this.LLMessage.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -52,7 +52,7 @@ namespace FenteRia
             // 
             this.BTNOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.BTNOK.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.BTNOK.Location = new System.Drawing.Point(313, 132);
+            this.BTNOK.Location = new System.Drawing.Point(313, 172);
             this.BTNOK.Name = "BTNOK";
             this.BTNOK.Size = new System.Drawing.Size(75, 25);
             this.BTNOK.TabIndex = 1;
@@ -63,7 +63,7 @@ namespace FenteRia
             // 
             this.AcceptButton = this.BTNOK;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.ClientSize = new System.Drawing.Size(400, 169);
+            this.ClientSize = new System.Drawing.Size(400, 209);
             this.Controls.Add(this.BTNOK);
             this.Controls.Add(this.LLMessage);
             this.Font = new System.Drawing.Font("Microsoft JhengHei", 9F);
