@@ -192,11 +192,11 @@ namespace HQ.Controls
             get { return m_grid_size; }
             set { m_grid_size = value; Invalidate(); }
         }
-        /// <summary>false : an indexed image is shown in grey levels instead of its palette</summary>
+        /// <summary>kept for the callers; images are always shown with their own palette</summary>
         public bool UseImagePalette
         {
             get { return m_use_image_palette; }
-            set { m_use_image_palette = value; Invalidate(); }
+            set { m_use_image_palette = value; }
         }
         public List<PaintItem> PaintItems
         {
@@ -272,21 +272,7 @@ namespace HQ.Controls
                 g.InterpolationMode = (m_scale >= 1) ? InterpolationMode.NearestNeighbor : InterpolationMode.Bilinear;
                 g.PixelOffsetMode = PixelOffsetMode.Half;
                 RectangleF dest = new RectangleF(m_offset.X, m_offset.Y, (float)(m_image.Width * m_scale), (float)(m_image.Height * m_scale));
-                if (m_use_image_palette || (m_image.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) == 0)
-                {
-                    g.DrawImage(m_image, dest);
-                }
-                else
-                {
-                    using (System.Drawing.Imaging.ImageAttributes gray = new System.Drawing.Imaging.ImageAttributes())
-                    {
-                        float third = 1f / 3;
-                        gray.SetColorMatrix(new System.Drawing.Imaging.ColorMatrix(new float[][] {
-                            new float[] { third, third, third, 0, 0 }, new float[] { third, third, third, 0, 0 },
-                            new float[] { third, third, third, 0, 0 }, new float[] { 0, 0, 0, 1, 0 }, new float[] { 0, 0, 0, 0, 1 } }));
-                        g.DrawImage(m_image, Rectangle.Round(dest), 0, 0, m_image.Width, m_image.Height, GraphicsUnit.Pixel, gray);
-                    }
-                }
+                g.DrawImage(m_image, dest);
                 g.PixelOffsetMode = PixelOffsetMode.Default;
             }
             if (m_show_grid && m_grid_size > 0)
