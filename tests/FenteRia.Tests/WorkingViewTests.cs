@@ -213,9 +213,12 @@ namespace FenteRia.Tests
             Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 188, 30, 0));
             Ui.Call(line, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 4, 30, 0));
             Ui.Call(line, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 4, 30, 0));
+            Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 49, 30, 0));   // A and B meet: right of them takes B
+            Ui.Call(line, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 68, 30, 0));
+            Ui.Call(line, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 68, 30, 0));
             Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 108, 30, 0));
 
-            Assert.Equal(new[] { "A 20", "B 20", "now 50" }, events);
+            Assert.Equal(new[] { "A 20", "B 20", "B 30", "now 50" }, events);
             Assert.Equal(ControlWorkingTimeLine.NowEditType.Now, line.EditType);
         }
 

@@ -257,13 +257,15 @@ namespace FenteRia
         {
             if (e.Button == MouseButtons.Left)
             {
-                if (Math.Abs(e.X - FrameToX(m_start_frame)) <= HANDLE_PICK)
-                {
-                    m_edit_type = NowEditType.Start;
-                }
-                else if (Math.Abs(e.X - FrameToX(m_end_frame)) <= HANDLE_PICK)
+                bool near_start = Math.Abs(e.X - FrameToX(m_start_frame)) <= HANDLE_PICK;
+                bool near_end = Math.Abs(e.X - FrameToX(m_end_frame)) <= HANDLE_PICK;
+                if (near_end && (!near_start || e.X >= FrameToX(m_end_frame)))
                 {
                     m_edit_type = NowEditType.End;
+                }
+                else if (near_start)
+                {
+                    m_edit_type = NowEditType.Start;
                 }
                 else
                 {

@@ -520,6 +520,7 @@ namespace FenteRia
         private void CBEnableCross_CheckedChanged(object sender, EventArgs e)
         {
             LLLocation.Visible = CBEnableCross.Checked;
+            LLLocation.Left = CBEnableCross.Left - 130; // Mono leaves a hidden anchored label where it was
             UpdatePBImage();
         }
 
