@@ -19,9 +19,8 @@ namespace FenteRia
     }
 
     /// <summary>
-    /// A file dialog with this control's own options beside it: ShowDialog shows the file name, the file types
-    /// of FileDlgFilter and a Browse button that opens the system's dialog of FileDlgType, with the control
-    /// placed as FileDlgStartLocation says.
+    /// A save file dialog with this control's own options below it: ShowDialog shows the file name, the file
+    /// types of FileDlgFilter and a Browse button that opens the system's save dialog.
     /// </summary>
     public class ControlFileDialogBase : System.Windows.Forms.UserControl
     {
@@ -149,7 +148,7 @@ namespace FenteRia
             BTNBrowse.Click += new EventHandler(BTNBrowse_Click);
             LLFilter.Location = new Point(8, 48);
             LLFilter.Size = new Size(96, 20);
-            LLFilter.Text = (m_file_dlg_type == FileDialogType.SaveFileDlg) ? "Save as type :" : "Files of type :";
+            LLFilter.Text = "Save as type :";
             CBFilter.DropDownStyle = ComboBoxStyle.DropDownList;
             CBFilter.Location = new Point(108, 45);
             CBFilter.Size = new Size(380, 24);
@@ -163,7 +162,7 @@ namespace FenteRia
             BTNOK.Location = new Point(496, 44);
             BTNOK.Size = new Size(80, 25);
             BTNOK.Name = "BTNOK";
-            BTNOK.Text = (m_file_dlg_type == FileDialogType.SaveFileDlg) ? "Save" : "Open";
+            BTNOK.Text = "Save";
             BTNOK.Click += new EventHandler(BTNOK_Click);
             BTNCancel.DialogResult = DialogResult.Cancel;
             BTNCancel.Location = new Point(496, 76);
@@ -173,21 +172,14 @@ namespace FenteRia
             // 
             // this : the options
             // 
-            this.Dock = (m_file_dlg_start_location == AddonWindowLocation.Right) ? DockStyle.Right : DockStyle.Bottom;
+            this.Dock = DockStyle.Bottom;
             // 
             // m_dialog
             // 
             m_dialog.AcceptButton = BTNOK;
             m_dialog.CancelButton = BTNCancel;
             m_dialog.AutoScaleMode = AutoScaleMode.None;
-            if (m_file_dlg_start_location == AddonWindowLocation.Right)
-            {
-                m_dialog.ClientSize = new Size(590 + this.Width, Math.Max(110, this.Height));
-            }
-            else
-            {
-                m_dialog.ClientSize = new Size(Math.Max(590, this.Width), 110 + this.Height);
-            }
+            m_dialog.ClientSize = new Size(Math.Max(590, this.Width), 110 + this.Height);
             m_dialog.Controls.Add(PNLFile);
             m_dialog.Controls.Add(this);
             m_dialog.Font = this.Font;
@@ -197,7 +189,7 @@ namespace FenteRia
             m_dialog.Name = "FileDialog";
             m_dialog.ShowInTaskbar = false;
             m_dialog.StartPosition = FormStartPosition.CenterScreen;
-            m_dialog.Text = (m_file_dlg_type == FileDialogType.SaveFileDlg) ? "Save As" : "Open";
+            m_dialog.Text = "Save As";
 
             DialogResult result;
             try
@@ -242,16 +234,7 @@ namespace FenteRia
 
         private void BTNBrowse_Click(object sender, EventArgs e)
         {
-            FileDialog dialog;
-            if (m_file_dlg_type == FileDialogType.SaveFileDlg)
-            {
-                dialog = new SaveFileDialog();
-            }
-            else
-            {
-                dialog = new OpenFileDialog();
-            }
-            using (dialog)
+            using (SaveFileDialog dialog = new SaveFileDialog())
             {
                 dialog.Filter = m_file_dlg_filter;
                 dialog.FilterIndex = CBFilter.SelectedIndex + 1;
@@ -281,11 +264,6 @@ namespace FenteRia
                 && string.Compare(Path.GetExtension(file_name), ext, StringComparison.OrdinalIgnoreCase) != 0)
             {
                 file_name += ext;
-            }
-            if (m_file_dlg_check_file_exists && File.Exists(file_name) == false)
-            {
-                FormMessage.ShowMessage("Warning", "File not found!! " + file_name);
-                return;
             }
 
             m_file_dlg_file_name = file_name;

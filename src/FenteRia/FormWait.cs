@@ -1,7 +1,3 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace FenteRia
 {
     /// <summary>a window without buttons shown while the program waits for the recorder</summary>

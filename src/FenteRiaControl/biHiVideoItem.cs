@@ -64,6 +64,7 @@ namespace FenteRiaControl
 
         private int m_save_progress;
         private string m_now_error;
+        private StringBuilder m_encoder_error;   // what ffmpeg writes while it saves
         #endregion
 
         #region PROPERTY
@@ -129,6 +130,7 @@ namespace FenteRiaControl
         public biHiVideoItem()
         {
             m_now_error = "";
+            m_encoder_error = new StringBuilder();
             m_book_marks = new bool[0];
             m_comments = new string[0];
         }
@@ -354,18 +356,12 @@ namespace FenteRiaControl
             start_info.RedirectStandardInput = true;
             start_info.RedirectStandardError = true;
 
-            StringBuilder error = new StringBuilder();
+            lock (m_encoder_error) { m_encoder_error.Clear(); }
             try
             {
                 using (Process ffmpeg = Process.Start(start_info))
                 {
-                    ffmpeg.ErrorDataReceived += delegate (object sender, DataReceivedEventArgs e)
-                    {
-                        if (e.Data != null)
-                        {
-                            lock (error) { error.AppendLine(e.Data); }
-                        }
-                    };
+                    ffmpeg.ErrorDataReceived += new DataReceivedEventHandler(Encoder_ErrorDataReceived);
                     ffmpeg.BeginErrorReadLine();
 
                     Stream input = ffmpeg.StandardInput.BaseStream;
@@ -401,7 +397,7 @@ namespace FenteRiaControl
                     ffmpeg.WaitForExit();
                     if (ffmpeg.ExitCode != 0)
                     {
-                        lock (error) { m_now_error = error.ToString().Trim(); }
+                        lock (m_encoder_error) { m_now_error = m_encoder_error.ToString().Trim(); }
                         if (m_now_error == "")
                         {
                             m_now_error = "ffmpeg exit code " + ffmpeg.ExitCode;
@@ -441,6 +437,14 @@ namespace FenteRiaControl
                 return false;
             }
             return true;
+        }
+
+        private void Encoder_ErrorDataReceived(object sender, DataReceivedEventArgs e)
+        {
+            if (e.Data != null)
+            {
+                lock (m_encoder_error) { m_encoder_error.AppendLine(e.Data); }
+            }
         }
 
         private void SetSaveProgress(int progress)

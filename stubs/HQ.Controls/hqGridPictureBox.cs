@@ -1,7 +1,6 @@
 // Stand-in for hqGridPictureBox of the HQ.Controls picture-box library, which can't be had here.
 // It holds only the members FenteRia calls: it shows an image at a scale and offset, zooms, fits,
-// moves by dragging, draws a grid and paint items in image coordinates, and maps client points to
-// image points.
+// moves by dragging, draws paint items in image coordinates, and maps client points to image points.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -49,13 +48,13 @@ namespace HQ.Controls
         #endregion
 
         #region VARIABLE
-        private const int NO_POINT = -1073741824;
         private const double ZOOM_STEP = 1.25;
 
         private Image m_image;
         private bool m_auto_zoom;
         private double m_scale;
         private Point m_offset;           // client point of the image's top-left corner
+        private Point m_center_point;
         private double m_color_alpha;
         private bool m_enable_move;
         private bool m_enable_zoom;
@@ -80,11 +79,6 @@ namespace HQ.Controls
             this.DoubleBuffered = true;
             this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
             m_scale = 0;
-            m_color_alpha = 0.1;
-            m_grid_color = Color.White;
-            m_grid_size = 100;
-            m_grid_fix = true;
-            m_use_image_palette = true;
             m_paint_items = new List<PaintItem>();
         }
         #endregion
@@ -126,25 +120,10 @@ namespace HQ.Controls
                 }
             }
         }
-        /// <summary>the image point at the centre of the client area</summary>
         public Point CenterPoint
         {
-            get
-            {
-                if (m_scale <= 0)
-                {
-                    return new Point(NO_POINT, NO_POINT);
-                }
-                return GetImagePointFromPB(new Point(ClientSize.Width / 2, ClientSize.Height / 2));
-            }
-            set
-            {
-                if (value.X != NO_POINT && value.Y != NO_POINT && m_scale > 0)
-                {
-                    Offset = new Point((int)(ClientSize.Width / 2 - (value.X + 0.5) * m_scale),
-                                       (int)(ClientSize.Height / 2 - (value.Y + 0.5) * m_scale));
-                }
-            }
+            get { return m_center_point; }
+            set { m_center_point = value; }
         }
         public Point Offset
         {
@@ -155,11 +134,10 @@ namespace HQ.Controls
                 Invalidate();
             }
         }
-        /// <summary>opacity of the grid, 0..1</summary>
         public double ColorAlpha
         {
             get { return m_color_alpha; }
-            set { m_color_alpha = value; Invalidate(); }
+            set { m_color_alpha = value; }
         }
         public bool EnableMove
         {
@@ -174,23 +152,22 @@ namespace HQ.Controls
         public bool ShowGrid
         {
             get { return m_show_grid; }
-            set { m_show_grid = value; Invalidate(); }
+            set { m_show_grid = value; }
         }
         public Color GridColor
         {
             get { return m_grid_color; }
-            set { m_grid_color = value; Invalidate(); }
+            set { m_grid_color = value; }
         }
-        /// <summary>true : the grid stays on the client area; false : it moves and zooms with the image</summary>
         public bool GridFix
         {
             get { return m_grid_fix; }
-            set { m_grid_fix = value; Invalidate(); }
+            set { m_grid_fix = value; }
         }
         public int GridSize
         {
             get { return m_grid_size; }
-            set { m_grid_size = value; Invalidate(); }
+            set { m_grid_size = value; }
         }
         /// <summary>kept for the callers; images are always shown with their own palette</summary>
         public bool UseImagePalette
@@ -275,10 +252,6 @@ namespace HQ.Controls
                 g.DrawImage(m_image, dest);
                 g.PixelOffsetMode = PixelOffsetMode.Default;
             }
-            if (m_show_grid && m_grid_size > 0)
-            {
-                PaintGrid(g);
-            }
             if (m_scale > 0)
             {
                 g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -288,28 +261,6 @@ namespace HQ.Controls
                 }
             }
             base.OnPaint(e);
-        }
-        private void PaintGrid(Graphics g)
-        {
-            int alpha = (int)(Math.Max(0, Math.Min(1, m_color_alpha)) * 255);
-            float step = m_grid_fix ? m_grid_size : (float)(m_grid_size * m_scale);
-            if (step < 2)
-            {
-                return;
-            }
-            float x0 = m_grid_fix ? 0 : m_offset.X % step;
-            float y0 = m_grid_fix ? 0 : m_offset.Y % step;
-            using (Pen pen = new Pen(Color.FromArgb(alpha, m_grid_color)))
-            {
-                for (float x = x0; x < ClientSize.Width; x += step)
-                {
-                    g.DrawLine(pen, x, 0, x, ClientSize.Height);
-                }
-                for (float y = y0; y < ClientSize.Height; y += step)
-                {
-                    g.DrawLine(pen, 0, y, ClientSize.Width, y);
-                }
-            }
         }
         protected override void OnMouseDown(MouseEventArgs e)
         {

@@ -22,14 +22,14 @@ namespace IUSBCamera
         private const Int32 STRIPE_STEP = 4;          // pixels the stripes move each frame
         private const Int32 ERROR_EXPOSURE_OVER_AUTO_SHOT = 2051;
 
-        private readonly object m_lock = new object();
+        private readonly object m_objLock = new object();
         private Int32 m_i32Width;
         private Int32 m_i32Height;
         private UInt32 m_u32ExposureTime;             // micro second
         private UInt32 m_u32AutoShotFPS;              // 0 : off
         private Int32 m_i32Gain;
-        private Byte[] m_pattern;                     // one row of stripes, STRIPE_PERIOD longer than a row
-        private Stopwatch m_clock;
+        private Byte[] m_pu8Pattern;                  // one row of stripes, STRIPE_PERIOD longer than a row
+        private Stopwatch m_swClock;
         private UInt64 m_u64NextTime;                 // micro second of the next frame
         private UInt64 m_u64FrameCounter;
         #endregion
@@ -41,7 +41,7 @@ namespace IUSBCamera
             m_i32Height = MAX_HEIGHT;
             m_u32ExposureTime = 2000;
             m_i32Gain = 1;
-            m_clock = new Stopwatch();
+            m_swClock = new Stopwatch();
             UpdatePattern();
         }
         #endregion
@@ -69,9 +69,9 @@ namespace IUSBCamera
         }
         public Int32 RestartWholeSystem()
         {
-            lock (m_lock)
+            lock (m_objLock)
             {
-                m_clock.Reset();
+                m_swClock.Reset();
                 m_u64FrameCounter = 0;
             }
             return 0;
@@ -97,7 +97,7 @@ namespace IUSBCamera
             {
                 return 1;
             }
-            lock (m_lock)
+            lock (m_objLock)
             {
                 m_i32Width = i32Width;
                 m_i32Height = i32Height;
@@ -120,7 +120,7 @@ namespace IUSBCamera
             {
                 return ERROR_EXPOSURE_OVER_AUTO_SHOT;
             }
-            lock (m_lock)
+            lock (m_objLock)
             {
                 m_u32ExposureTime = (UInt32)i32ExposureTime;
                 UpdatePattern();
@@ -151,7 +151,7 @@ namespace IUSBCamera
             {
                 return 1;
             }
-            lock (m_lock)
+            lock (m_objLock)
             {
                 m_i32Gain = i32Gain;
                 UpdatePattern();
@@ -164,9 +164,9 @@ namespace IUSBCamera
         /// <summary>start counting frames and time from now</summary>
         public void StartCapture()
         {
-            lock (m_lock)
+            lock (m_objLock)
             {
-                m_clock.Restart();
+                m_swClock.Restart();
                 m_u64NextTime = 0;
                 m_u64FrameCounter = 0;
             }
@@ -179,13 +179,13 @@ namespace IUSBCamera
         public unsafe Int32 GetImage(Byte* pBuffer, ref UInt64 u64TimeStamp)
         {
             UInt64 u64Period = Math.Max(m_u32ExposureTime, (0 < m_u32AutoShotFPS) ? 1000000 / m_u32AutoShotFPS : 0);
-            if (m_clock.IsRunning == false)
+            if (m_swClock.IsRunning == false)
             {
                 StartCapture();
             }
             while (true)
             {
-                UInt64 u64Now = (UInt64)(m_clock.ElapsedTicks * 1000000.0 / Stopwatch.Frequency);
+                UInt64 u64Now = (UInt64)(m_swClock.ElapsedTicks * 1000000.0 / Stopwatch.Frequency);
                 if (u64Now >= m_u64NextTime)
                 {
                     if (u64Now - m_u64NextTime > u64Period)
@@ -206,12 +206,12 @@ namespace IUSBCamera
                 }
             }
 
-            lock (m_lock)
+            lock (m_objLock)
             {
                 Int32 i32Shift = (Int32)((m_u64FrameCounter * STRIPE_STEP) % STRIPE_PERIOD);
                 for (Int32 y = 0; y < m_i32Height; y++)
                 {
-                    Marshal.Copy(m_pattern, (y + i32Shift) % STRIPE_PERIOD, (IntPtr)(pBuffer + y * m_i32Width), m_i32Width);
+                    Marshal.Copy(m_pu8Pattern, (y + i32Shift) % STRIPE_PERIOD, (IntPtr)(pBuffer + y * m_i32Width), m_i32Width);
                 }
             }
             u64TimeStamp = m_u64NextTime;
@@ -220,23 +220,20 @@ namespace IUSBCamera
             return 0;
         }
 
-        /// <summary>a bitmap of the width * height pixels at pBuffer, u32Pixel bytes each</summary>
+        /// <summary>a bitmap of the width * height pixels at pBuffer, i32Pixel bytes each</summary>
         public unsafe Bitmap GetImageFromBuffer(Byte* pBuffer, Int32 i32Width, Int32 i32Height, Int32 i32Pixel)
         {
             if (pBuffer == null || i32Width <= 0 || i32Height <= 0)
             {
                 return null;
             }
-            Bitmap bmp = new Bitmap(i32Width, i32Height, (1 == i32Pixel) ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb);
-            if (1 == i32Pixel)
+            Bitmap bmp = new Bitmap(i32Width, i32Height, PixelFormat.Format8bppIndexed);
+            ColorPalette palette = bmp.Palette;
+            for (Int32 i = 0; i < 256; i++)
             {
-                ColorPalette palette = bmp.Palette;
-                for (Int32 i = 0; i < 256; i++)
-                {
-                    palette.Entries[i] = Color.FromArgb(i, i, i);
-                }
-                bmp.Palette = palette;
+                palette.Entries[i] = Color.FromArgb(i, i, i);
             }
+            bmp.Palette = palette;
             BitmapData data = bmp.LockBits(new Rectangle(0, 0, i32Width, i32Height), ImageLockMode.WriteOnly, bmp.PixelFormat);
             Int32 i32RowSize = i32Width * i32Pixel;
             for (Int32 y = 0; y < i32Height; y++)
@@ -250,11 +247,11 @@ namespace IUSBCamera
         private void UpdatePattern()
         {
             double dBrightness = m_u32ExposureTime * m_i32Gain / 2000.0;
-            m_pattern = new Byte[m_i32Width + STRIPE_PERIOD];
-            for (Int32 x = 0; x < m_pattern.Length; x++)
+            m_pu8Pattern = new Byte[m_i32Width + STRIPE_PERIOD];
+            for (Int32 x = 0; x < m_pu8Pattern.Length; x++)
             {
                 Int32 i32Wave = Math.Abs(x % STRIPE_PERIOD - STRIPE_PERIOD / 2) * 4;
-                m_pattern[x] = (Byte)Math.Min(255, i32Wave * dBrightness);
+                m_pu8Pattern[x] = (Byte)Math.Min(255, i32Wave * dBrightness);
             }
         }
         #endregion

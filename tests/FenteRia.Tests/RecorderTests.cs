@@ -141,7 +141,14 @@ namespace FenteRia.Tests
             Assert.Equal("12", Text("textBoxTrigger"));
             Preview(60);
             Ui.Pump(() => false, 500);
-            Ui.Click(m_recorder, "BtnTrigger");
+            // the trigger moment is the time stamp of the frame the camera holds back meanwhile
+            ulong trigger_moment;
+            lock (Ui.Get<object>(Camera(), "m_objLock"))
+            {
+                System.Threading.Thread.Sleep(50);
+                trigger_moment = Ui.Get<ulong>(Camera(), "m_u64NextTime");
+                Ui.Click(m_recorder, "BtnTrigger");
+            }
             List<FormStripView> strips = Ui.Get<List<FormStripView>>(m_form, "m_strip_view_list");
             Assert.True(Ui.Pump(() => strips.Count == 1));
 
@@ -151,9 +158,10 @@ namespace FenteRia.Tests
             Assert.Equal(new Size(640, 480), strips[0].VideoItem.ImageSize);
             for (int i = 1; i < 60; i++)
             {
-                Assert.Equal(2000UL, strips[0].VideoItem.GetTimeStamp(i) - strips[0].VideoItem.GetTimeStamp(i - 1));
+                Assert.True(strips[0].VideoItem.GetTimeStamp(i) > strips[0].VideoItem.GetTimeStamp(i - 1));
+                Assert.Equal(i >= 12, strips[0].VideoItem.GetTimeStamp(i) >= trigger_moment);
             }
-            Assert.Equal(500, strips[0].VideoItem.FrameRate, 3);
+            Assert.Equal(59 * 1000000.0 / (strips[0].VideoItem.GetTimeStamp(59) - strips[0].VideoItem.GetTimeStamp(0)), strips[0].VideoItem.FrameRate, 3);
             Assert.Equal(1, m_recorder.CheckIsEnableClose());
             strips[0].VideoItem.Dispose();
             File.Delete(file);

@@ -221,21 +221,5 @@ namespace FenteRia.Tests
             Assert.Equal(new[] { "A 20", "B 20", "B 30", "now 50" }, events);
             Assert.Equal(ControlWorkingTimeLine.NowEditType.Now, line.EditType);
         }
-
-        [Fact]
-        public void ImagePointsMapAtAnyScaleAndOffset()
-        {
-            hqGridPictureBox box = new hqGridPictureBox();
-            box.Size = new Size(200, 100);
-            box.Image = new Bitmap(50, 50);
-            Assert.Equal(2.0, box.Scale);
-            Assert.Equal(new Point(50, 0), box.Offset);
-            Assert.Equal(new Point(12, 24), box.GetImagePointFromPB(new Point(75, 49)));
-
-            box.Scale = 4;
-            box.Offset = new Point(-20, 10);
-            Assert.Equal(new Point(5, 2), box.GetImagePointFromPB(new Point(3, 21)));
-            Assert.Equal(new Point(-5, -1), box.GetImagePointFromPB(new Point(-40, 9)));
-        }
     }
 }

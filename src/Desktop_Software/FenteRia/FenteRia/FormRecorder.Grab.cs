@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -172,7 +171,7 @@ namespace FenteRia
                     ReCalculateFrameDividBase();
                     String strReceive = String.Format("Receive Frame Rate : {0:0.0} fps", fFrameRate);
                     String strDisplay = String.Format("Display Frame Rate : {0:0.0} fps", (0 < fTotalSec) ? m_dwShowFrameCount / fTotalSec : 0);
-                    this.BeginInvoke((MethodInvoker)delegate { this.lblInformation.Text = strReceive; });
+                    this.BeginInvoke(new UpdateFrameRateCallback(this.UpdateReceiveFrameRate), strReceive);
                     this.BeginInvoke(new UpdateFrameRateCallback(this.UpdateFrameRate), strDisplay);
                 }
                 if ((0 != m_bIsTriggerEnable) && (m_i32CurReceiveExtraFrame >= m_i32ReceiveExtraFrame))
@@ -293,6 +292,11 @@ namespace FenteRia
                 return 0;
             }
             return (float)(m_dwProcessFrameCount * 1000.0 / fTotalMicroSecBase);
+        }
+
+        private void UpdateReceiveFrameRate(String strFrameRate)
+        {
+            this.lblInformation.Text = strFrameRate;
         }
 
         // 0 : the CPU can show frames as the frame rate asks; else the display skips one frame more
