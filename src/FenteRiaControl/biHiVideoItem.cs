@@ -306,6 +306,10 @@ namespace FenteRiaControl
 
         private byte[] ReadFrame(int id, int offset, int count)
         {
+            if (id < 0 || id >= m_frame_number)
+            {
+                throw new ArgumentOutOfRangeException("id", "Frame " + id + " is outside the clip (0.." + (m_frame_number - 1) + ")");
+            }
             byte[] data = new byte[count];
             lock (this)
             {
@@ -349,7 +353,7 @@ namespace FenteRiaControl
 
             ProcessStartInfo start_info = new ProcessStartInfo("ffmpeg");
             start_info.Arguments = string.Format(
-                "-y -loglevel error -f rawvideo -pix_fmt bgr24 -s {0}x{1} -framerate {2} -i - -vf pad=ceil(iw/2)*2:ceil(ih/2)*2 -pix_fmt yuv420p -f {3} \"{4}\"",
+                "-y -loglevel error -f rawvideo -pix_fmt bgr24 -s {0}x{1} -framerate {2} -i - -vf pad=ceil(iw/2)*2:ceil(ih/2)*2 -pix_fmt yuv420p -strict unofficial -f {3} \"{4}\"",
                 width, height, frame_rate, format, file);
             start_info.UseShellExecute = false;
             start_info.CreateNoWindow = true;
@@ -388,13 +392,24 @@ namespace FenteRiaControl
                             }
                             SetSaveProgress((id - start + 1) * 100 / (end - start + 1));
                         }
-                        input.Close();
                     }
                     catch (IOException)
                     {
                         // ffmpeg stopped reading: its exit code and message tell why
                     }
-                    ffmpeg.WaitForExit();
+                    finally
+                    {
+                        // a frame that can't be read ends the save too: ffmpeg ends with its input
+                        try
+                        {
+                            input.Close();
+                        }
+                        catch (IOException)
+                        {
+                            // ffmpeg is gone already
+                        }
+                        ffmpeg.WaitForExit();
+                    }
                     if (ffmpeg.ExitCode != 0)
                     {
                         lock (m_encoder_error) { m_now_error = m_encoder_error.ToString().Trim(); }

@@ -73,10 +73,10 @@ namespace FenteRia.Tests
         }
 
         [Fact]
-        public void SaveEntireVideoAsMpeg()
+        public void SaveEntireVideoAsMpegAtARateBelowTheStandardOnes()
         {
-            SaveAs(Path.Combine(m_dir, "all.mpeg"), 1, o => Ui.Get<NumericUpDown>(o, "NUDFrameRate").Value = 25);
-            Assert.Equal("25/1,12", Probe(Path.Combine(m_dir, "all.mpeg")));
+            SaveAs(Path.Combine(m_dir, "all.mpeg"), 1, o => Ui.Get<NumericUpDown>(o, "NUDFrameRate").Value = 10);
+            Assert.Equal("10/1,12", Probe(Path.Combine(m_dir, "all.mpeg")));
         }
 
         [Fact]
@@ -110,6 +110,20 @@ namespace FenteRia.Tests
             Assert.Single(messages);
             Assert.StartsWith("Warning|Save File Error!! ", messages[0]);
             Assert.True(messages[0].Length > "Warning|Save File Error!! ".Length);
+        }
+
+        [Fact]
+        public void SubRangePastTheClipEndsInSaveFileError()
+        {
+            List<string> messages = SaveAs(Path.Combine(m_dir, "past.mp4"), 0, o =>
+            {
+                Ui.Get<RadioButton>(o, "RBSaveRange").Checked = true;
+                Ui.Get<TextBox>(o, "TBRangeEnd").Text = "20";
+                Ui.Call(o, "TBRangeEnd_KeyUp", null, null);
+            });
+            Assert.Single(messages);
+            Assert.StartsWith("Warning|Save File Error!! Frame 12 is outside the clip", messages[0]);
+            Assert.True(Ui.Get<TabControl>(m_form, "TabCMain").Enabled);
         }
 
         [Fact]
