@@ -177,6 +177,7 @@ namespace FenteRia.Tests
         {
             ControlWorkingTimeLine line = new ControlWorkingTimeLine();
             line.FrameNum = 100;
+            line.EndFrame = 99;
             line.AddBookMark(40);
             line.AddBookMark(20);
             int changed = 0;
@@ -202,6 +203,7 @@ namespace FenteRia.Tests
             line.FrameNum = 101;
             line.StartFrame = 10;
             line.EndFrame = 90;
+            line.NowFrame = 50;
             List<string> events = new List<string>();
             line.NowFrameChanged += delegate { events.Add("now " + line.NowFrame); };
             line.StartFrameChanged += delegate { events.Add("A " + line.StartFrame); };
@@ -216,10 +218,29 @@ namespace FenteRia.Tests
             Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 49, 30, 0));   // A and B meet: right of them takes B
             Ui.Call(line, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 68, 30, 0));
             Ui.Call(line, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 68, 30, 0));
-            Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 108, 30, 0));
+            Ui.Call(line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 56, 30, 0));
 
-            Assert.Equal(new[] { "A 20", "B 20", "B 30", "now 50" }, events);
+            Assert.Equal(new[] { "A 20", "B 20", "now 20", "B 30", "now 24" }, events);
             Assert.Equal(ControlWorkingTimeLine.NowEditType.Now, line.EditType);
+        }
+
+        [Fact]
+        public void TimeLineClickOutsideTheRangeStopsAtItsEnd()
+        {
+            Ui.Click(m_view, "BTNSetA");
+            Ui.Click(m_view, "BTNNext");
+            Ui.Click(m_view, "BTNNext");
+            Ui.Click(m_view, "BTNSetB");
+            Ui.Click(m_view, "BTNPre");
+            int x = 8 + 15 * (m_time_line.ClientSize.Width - 16) / 19;   // frame 15, right of B
+            Ui.Call(m_time_line, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, 30, 0));
+            Ui.Call(m_time_line, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, 30, 0));
+
+            Assert.Equal(6, m_time_line.NowFrame);
+            Assert.Equal(6, NowId());
+            Assert.Equal("T : 0.006\r\nF : 6", Text("LLNowInfo"));
+            Ui.Click(m_view, "BTNBookAdd");
+            Assert.True(m_strip.VideoItem.BookMarks[6]);
         }
     }
 }

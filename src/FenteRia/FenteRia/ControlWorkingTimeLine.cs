@@ -10,6 +10,7 @@ namespace FenteRia
     /// The time line of the Working View: the clip from 0 to FrameNum with the A..B range, the now frame,
     /// the bookmarks and ScaleNum scale marks labelled relative to the zero frame.
     /// A click or drag moves the now frame; a drag that takes the A or B handle moves that end.
+    /// What the user does leaves the now frame inside A..B, the frames the Working View shows.
     /// </summary>
     public class ControlWorkingTimeLine : System.Windows.Forms.UserControl
     {
@@ -203,6 +204,7 @@ namespace FenteRia
         }
         private void SetNowFrameByUser(int frame)
         {
+            frame = Math.Max(m_start_frame, Math.Min(m_end_frame, frame));
             if (frame != m_now_frame)
             {
                 NowFrame = frame;
@@ -249,6 +251,8 @@ namespace FenteRia
                         break;
                     }
             }
+            // A or B moved past the now frame
+            SetNowFrameByUser(m_now_frame);
         }
         #endregion
 
