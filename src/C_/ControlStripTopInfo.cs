@@ -238,6 +238,7 @@ namespace FenteRia
         #endregion
         protected override void OnClientSizeChanged(EventArgs e)
         {
+            base.OnClientSizeChanged(e);
             m_client_width = this.ClientSize.Width;
             m_client_height = this.ClientSize.Height;
             Invalidate();

@@ -167,14 +167,14 @@ namespace FenteRia
 					// draw select mark
 					Rectangle rc_mark = new Rectangle(0,0,10,10);
 					Color cl = Color.Green;
-					g.FillRectangle(new SolidBrush(cl),rc_mark);
+					using (SolidBrush br_mark = new SolidBrush(cl)) g.FillRectangle(br_mark,rc_mark);
 				}
 				if (this.m_frame_item.BookMark==true)
 				{
 					// draw bookmark mark
 					Rectangle rc_mark_bm = new Rectangle(w-10,h-10,10,10);
 					Color cl = Color.DarkRed;
-					g.FillRectangle(new SolidBrush(cl),rc_mark_bm);
+					using (SolidBrush br_mark = new SolidBrush(cl)) g.FillRectangle(br_mark,rc_mark_bm);
 				}
 				if (this.m_show_comment==true)
 				{
@@ -187,10 +187,15 @@ namespace FenteRia
 					SolidBrush br = new SolidBrush(Color.Gray);
 					RectangleF rcf = rc;
 					g.DrawString(this.m_frame_item.Comment,ft,br,rcf,sf);
+					br.Dispose();
+					ft.Dispose();
+					sf.Dispose();
 				}
 				g.Dispose();
 				// set back
+				Image old_image = PBImage.Image;
 				PBImage.Image = b;
+				if (old_image != null) old_image.Dispose();
 			}
 		}
 		public void UpdateInfo()

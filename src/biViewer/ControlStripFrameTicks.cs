@@ -116,6 +116,7 @@ namespace FenteRia
 		#region  Overrides
 		protected override void OnClientSizeChanged(System.EventArgs e)
 		{
+			base.OnClientSizeChanged(e);
 			Size sz = this.ClientSize;
 			this.m_client_width = sz.Width;
 			this.m_client_height = sz.Height;
@@ -123,6 +124,7 @@ namespace FenteRia
 		}
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
 		{
+			base.OnPaint(e);
 			Graphics g = e.Graphics;
 			// Clear background
 			Color cl = this.BackColor;

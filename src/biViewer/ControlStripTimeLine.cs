@@ -158,12 +158,14 @@ namespace FenteRia
 		#region  Overrides
 		protected override void OnClientSizeChanged(System.EventArgs e)
 		{
+			base.OnClientSizeChanged(e);
 			Size sz = this.ClientSize;
 			this.m_client_width = sz.Width;
 			this.Invalidate();
 		}
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
 		{
+			base.OnPaint(e);
 			Graphics g = e.Graphics;
 			// Clear background
 			Color cl = this.BackColor;

@@ -174,6 +174,18 @@ namespace FenteRia.Tests
         }
 
         [Fact]
+        public void StripWithoutAClipTakesScrollColumnsAndZoom()
+        {
+            using (ControlFrameList list = new ControlFrameList())
+            {
+                Ui.Get<HScrollBar>(list, "SBMain").Value = 1;
+                list.Columns = 4;
+                Ui.Get<TrackBar>(list, "TBMain").Value = 2;
+                Assert.Equal(4, Ui.Get<TableLayoutPanel>(list, "TLPNLImage").Controls.Count);
+            }
+        }
+
+        [Fact]
         public void SaveAsWithoutAClipSaysUnknownVideo()
         {
             List<string> messages = Ui.AnswerMessages(() => Ui.Click(m_form, "TSMISaveAs"));

@@ -451,6 +451,7 @@ namespace FenteRia
             m_video_info = null;
             m_frame_items = new FenteRiaControl.biFrameCollection();
             m_now_page = 0;
+            m_skip_now = 1;
             m_show_top_info = true;
             m_show_frame_ticks = true;
             m_show_time_line = true;
@@ -672,6 +673,7 @@ namespace FenteRia
         private void SBMain_ValueChanged(object sender, EventArgs e)
         {
             if (SBMain.Value != m_now_page) ShowPage(SBMain.Value);
+            if (m_video_item == null) return;
 
             // update side information
             int StartId = m_skip_now * m_now_page;
@@ -695,6 +697,7 @@ namespace FenteRia
             RefreshScrollBarBound();
             ShowPage(new_page);
             SBMain.Value = new_page;
+            if (m_video_item == null) return;
 
             // update side information
             int StartId = m_skip_now * m_now_page;
