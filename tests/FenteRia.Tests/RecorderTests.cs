@@ -109,6 +109,15 @@ namespace FenteRia.Tests
         }
 
         [Fact]
+        public void RecordAndTriggerTimesOfAnExposureOverOneSecond()
+        {
+            Choose("comboBoxExposureTime", "User Define", "ExposureTime_Changed");
+            Ui.Get<Control>(m_recorder, "txtExposureTime").Text = "2000000";
+            Assert.Equal("~3482.0", Text("txtRecordTime"));
+            Assert.Equal("~696.0", Text("textBoxPreTriggerTimes"));
+        }
+
+        [Fact]
         public void RecordFramesOutOfRangeWarnsAndIsSetBack()
         {
             Control record = Ui.Get<Control>(m_recorder, "textBoxRecordFrameNumber");

@@ -41,9 +41,10 @@ namespace FenteRia
 
         #region --- Camera information ---
         // bIsRefresh : 0 fills the lists first; bIsResetRecordFrames : 1 sets Record Frames to Max Frames
-        private void GetCameraInformation(Int32 bIsRefresh, Int32 bIsResetRecordFrames)
+        private unsafe void GetCameraInformation(Int32 bIsRefresh, Int32 bIsResetRecordFrames)
         {
             Int32 i32Width = 0, i32Height = 0;
+            UInt32 u32ColorID, u32PaletteCount;
 
             this.txtSensorType.Text = m_biCamera.GetCameraModelName();
             m_biCamera.GetMaxResolution(ref m_i32CameraMaxWidth, ref m_i32CameraMaxHeight);
@@ -69,7 +70,9 @@ namespace FenteRia
             UndoExposureSettings();
             this.comboBoxGain.SelectedIndex = this.comboBoxGain.FindStringExact(m_biCamera.GetCurrentGain().ToString());
 
-            m_i32MaxFrame = (Int32)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width + FRAME_EXTRA_SIZE));
+            GetMapped_BSI_ColorInfo(&u32ColorID, &u32PaletteCount);
+            m_i32Pixel = (0 == u32ColorID) ? 1 : 3;
+            m_i32MaxFrame = (Int32)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width * m_i32Pixel + FRAME_EXTRA_SIZE));
             this.textBoxMaxFrameNumber.Text = m_i32MaxFrame.ToString();
             if ((0 != bIsResetRecordFrames) || ("" == this.textBoxRecordFrameNumber.Text))
             {
@@ -247,13 +250,13 @@ namespace FenteRia
             UInt64 u64TimeStamp = 0;
 
             m_biCamera.GetCurrentResolution(ref i32Width, ref i32Height);
-            Byte[] image = new Byte[i32Width * i32Height];
+            Byte[] image = new Byte[i32Width * i32Height * m_i32Pixel];
             fixed (Byte* pImage = image)
             {
                 while (!this.bkWorker_GetVideo.CancellationPending)
                 {
                     m_biCamera.GetImage(pImage, ref u64TimeStamp);
-                    this.Invoke(new UpdateImageCallback(this.UpdateImage), m_biCamera.GetImageFromBuffer(pImage, i32Width, i32Height, 1));
+                    this.Invoke(new UpdateImageCallback(this.UpdateImage), m_biCamera.GetImageFromBuffer(pImage, i32Width, i32Height, m_i32Pixel));
                 }
             }
         }

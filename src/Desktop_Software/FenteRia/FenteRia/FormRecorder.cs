@@ -1289,7 +1289,7 @@ namespace FenteRia
                                         i32Width, i32Height);
 
                 int i32MaxFrame;
-                i32MaxFrame = (int)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width + 1024));
+                i32MaxFrame = (int)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width * m_i32Pixel + 1024));
                 m_i32MaxFrame = i32MaxFrame;
 
                 textBoxMaxFrameNumber.Text = i32MaxFrame.ToString();
@@ -1324,7 +1324,7 @@ namespace FenteRia
             {
                 idx = exposure_time;
             }
-            string strRecordTime = String.Format("~{0:0.0}", (float)i32Fame / (float)(1000000 / idx));
+            string strRecordTime = String.Format("~{0:0.0}", (float)i32Fame / (1000000f / idx));
             this.txtRecordTime.Text = strRecordTime;
 
             UpdateTriggerInformation();
@@ -1781,7 +1781,7 @@ namespace FenteRia
             {
                 i32Baseframe = i32SettingExposureTime;
             }
-            f32FrameRate = (1000000 / i32Baseframe);
+            f32FrameRate = (1000000f / i32Baseframe);
             String strPreTriggerInfo;
             strPreTriggerInfo = String.Format("~{0:0.0}", (float)i32TriggerValue / f32FrameRate);
             this.textBoxPreTriggerTimes.Text = strPreTriggerInfo;
