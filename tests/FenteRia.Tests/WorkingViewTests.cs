@@ -67,14 +67,15 @@ namespace FenteRia.Tests
         public void PlayStopsAtTheEndAndRepeatLoops()
         {
             Ui.Click(m_view, "BTNPlay");
-            Assert.True(Ui.Pump(() => NowId() == 18, 5000));
+            Assert.True(Ui.Pump(() => NowId() == 19, 5000));
             Ui.Pump(() => false, 300);
-            Assert.Equal(18, NowId());
+            Assert.Equal(19, NowId());
             Assert.True(Ui.Get<Control>(m_view, "TBComment").Enabled);
             Assert.NotEqual("0", Text("LLNowFPS"));
 
             Ui.Get<CheckBox>(m_view, "CBRepeat").Checked = true;
             Ui.Click(m_view, "BTNBack");
+            Assert.True(Ui.Pump(() => NowId() < 19, 5000));
             Assert.True(Ui.Pump(() => NowId() == 19, 5000));
             Ui.Click(m_view, "BTNStop");
             int stopped = NowId();

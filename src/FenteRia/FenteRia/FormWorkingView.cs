@@ -175,6 +175,7 @@ namespace FenteRia
             }
 
             PBImage.AutoZoom = true;
+            m_now_id = -1;
             UpdateImage(0);
             PBImage.AutoZoom = false;
         }
@@ -289,7 +290,7 @@ namespace FenteRia
                     }
                     else
                     {
-                        final_id = CTRLTimeLine.EndFrame-1;
+                        final_id = CTRLTimeLine.EndFrame;
                     }
                     UpdateImage(final_id);
 
@@ -586,6 +587,8 @@ namespace FenteRia
             if (disposing && (components != null))
             {
                 components.Dispose();
+                m_stop_timer = true;
+                m_play_timer.Dispose();
             }
             base.Dispose(disposing);
         }
