@@ -241,8 +241,15 @@ namespace FenteRia
                 dialog.CheckFileExists = m_file_dlg_check_file_exists;
                 dialog.DereferenceLinks = m_file_dlg_dereference_links;
                 dialog.AddExtension = m_file_dlg_add_extension;
-                dialog.InitialDirectory = Path.GetDirectoryName(TBFileName.Text);
-                dialog.FileName = Path.GetFileName(TBFileName.Text);
+                try
+                {
+                    dialog.InitialDirectory = Path.GetDirectoryName(TBFileName.Text);
+                    dialog.FileName = Path.GetFileName(TBFileName.Text);
+                }
+                catch (ArgumentException)
+                {
+                    // no folder or file name to start from
+                }
                 if (dialog.ShowDialog(m_dialog) == DialogResult.OK)
                 {
                     TBFileName.Text = dialog.FileName;
@@ -258,7 +265,7 @@ namespace FenteRia
             {
                 return;
             }
-            file_name = Path.GetFullPath(file_name);
+            file_name = Path.GetFullPath(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), file_name));
             string ext = GetFilterExtension(CBFilter.SelectedIndex);
             if (m_file_dlg_add_extension && ext != ""
                 && string.Compare(Path.GetExtension(file_name), ext, StringComparison.OrdinalIgnoreCase) != 0)

@@ -291,15 +291,19 @@ namespace FenteRia
         private void TBRangeStart_KeyUp(object sender, KeyEventArgs e)
         {
             int value;
-            int.TryParse(TBRangeStart.Text, out value);
-            m_range_start = m_zero_id + value;
+            if (int.TryParse(TBRangeStart.Text, out value))
+            {
+                m_range_start = m_zero_id + value;
+            }
         }
 
         private void TBRangeEnd_KeyUp(object sender, KeyEventArgs e)
         {
             int value;
-            int.TryParse(TBRangeEnd.Text, out value);
-            m_range_end = m_zero_id + value;
+            if (int.TryParse(TBRangeEnd.Text, out value))
+            {
+                m_range_end = m_zero_id + value;
+            }
         }
 
         private void NUDFrameRate_ValueChanged(object sender, EventArgs e)

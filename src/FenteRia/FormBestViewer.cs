@@ -588,6 +588,7 @@ namespace FenteRia
                 PNLStripMain.Controls.Clear();
                 FormStripView strip_view = m_strip_view_list[0];
                 m_strip_view_list.Clear();
+                strip_view.Save();
                 if (strip_view.VideoItem != null)
                 {
                     strip_view.VideoItem.Dispose();
@@ -755,6 +756,7 @@ namespace FenteRia
                 PNLStripMain.Controls.Clear();
                 FormStripView strip_view = m_strip_view_list[0];
                 m_strip_view_list.Clear();
+                strip_view.Save();
                 if (strip_view.VideoItem != null)
                 {
                     strip_view.VideoItem.Dispose();
@@ -772,6 +774,9 @@ namespace FenteRia
                     m_working_view.Dispose();
                 }
                 m_working_view = null;
+
+                m_now_video = null;
+                m_now_info = null;
             }
         }
         private void OnRecorderSaveDone(object sender, EventArgs e)
@@ -1028,8 +1033,9 @@ namespace FenteRia
         {
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("select * from Win32_VideoController"));
-                foreach (ManagementObject obj3 in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("select * from Win32_VideoController")))
+                using (ManagementObjectCollection results = searcher.Get())
+                foreach (ManagementObject obj3 in results)
                 {
                     if ("" != pszDisplayInfo)
                     {
@@ -1132,7 +1138,7 @@ namespace FenteRia
             TSSLState.IsLink = false;
             TSSLState.Text = "Ready";
 
-            if (e.Cancelled == true)
+            if (e.Cancelled == true || e.Error != null)
             {
                 FormMessage.ShowMessage("Warning", "Save File Error!!");
             }

@@ -276,7 +276,15 @@ namespace FenteRiaControl
                 }
                 bmp.Palette = palette;
             }
-            FillImage(bmp, id);
+            try
+            {
+                FillImage(bmp, id);
+            }
+            catch
+            {
+                bmp.Dispose();
+                throw;
+            }
             return bmp;
         }
 
@@ -393,7 +401,7 @@ namespace FenteRiaControl
                             SetSaveProgress((id - start + 1) * 100 / (end - start + 1));
                         }
                     }
-                    catch (IOException)
+                    catch (IOException ex) when ((ex is EndOfStreamException) == false)
                     {
                         // ffmpeg stopped reading: its exit code and message tell why
                     }

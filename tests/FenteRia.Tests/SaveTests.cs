@@ -144,6 +144,51 @@ namespace FenteRia.Tests
         }
 
         [Fact]
+        public void AnErrorInTheSaveWorkerEndsInSaveFileError()
+        {
+            BackgroundWorker worker = Ui.Get<BackgroundWorker>(m_form, "BWorkerSaveVideo");
+            List<string> messages = Ui.AnswerMessages(() => Ui.Call(m_form, "BWorkerSaveVideo_RunWorkerCompleted",
+                worker, new RunWorkerCompletedEventArgs(null, new IOException("disk full"), false)));
+            Assert.Equal(new[] { "Warning|Save File Error!!" }, messages);
+        }
+
+        [Fact]
+        public void TriggerClosesTheClipSoSaveAsSaysUnknownVideo()
+        {
+            FormRecorder recorder = Ui.Get<FormRecorder>(m_form, "m_recorder_view");
+            Ui.Call(recorder, "raise_SaveVideoPrepare", recorder, EventArgs.Empty);
+            Assert.Null(Ui.Get<object>(m_form, "m_now_video"));
+            Assert.Equal(new[] { "Warning|Unknown Video!!" }, Ui.AnswerMessages(() => Ui.Click(m_form, "TSMISaveAs")));
+        }
+
+        [Fact]
+        public void BareNameGoesToDocumentsAndBrowseTakesAnEmptyName()
+        {
+            ControlSaveFileDialog save_form = Ui.Get<ControlSaveFileDialog>(m_form, "m_save_form");
+            Exception browse_error = null;
+            Ui.WhenShown("FileDialog", dialog =>
+            {
+                Control name = dialog.Controls.Find("TBFileName", true)[0];
+                name.Text = "";
+                // the system's save dialog is the only window without a name
+                Ui.WhenShown("", browser => browser.DialogResult = DialogResult.Cancel);
+                try
+                {
+                    ((Button)dialog.Controls.Find("BTNBrowse", true)[0]).PerformClick();
+                }
+                catch (ArgumentException e)
+                {
+                    browse_error = e;
+                }
+                name.Text = "bare";
+                ((Button)dialog.Controls.Find("BTNOK", true)[0]).PerformClick();
+            });
+            Assert.Equal(DialogResult.OK, save_form.ShowDialog());
+            Assert.Null(browse_error);
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "bare.mp4"), save_form.FileDlgFileName);
+        }
+
+        [Fact]
         public void CancelWritesNothing()
         {
             Ui.WhenShown("FileDialog", dialog => dialog.DialogResult = DialogResult.Cancel);

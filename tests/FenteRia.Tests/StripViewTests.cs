@@ -171,6 +171,10 @@ namespace FenteRia.Tests
             Assert.Equal(15, again.VideoItem.EndFrame);
             Assert.Equal(5, again.VideoInfo.ZeroItem);
             Assert.Equal("-5\r\n-0.0050", Label(Thumbnails(again)[0]));
+
+            // opening a clip in its place writes it too
+            again.VideoItem.BookMarks[8] = true;
+            Assert.True(Open(clip).VideoItem.BookMarks[8]);
         }
 
         [Fact]

@@ -727,7 +727,7 @@ namespace VELRINIX.InfoFile
 
             try
             {
-                reader = new FileStream(file, FileMode.Open);
+                reader = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 if (reader.Length >= 4)
                     reader.Read(autoFileType, 0, 4);
@@ -739,7 +739,7 @@ namespace VELRINIX.InfoFile
                 reader.Close();
                 reader = null;
                 //  Unicode      //Unicode Big endian       // utf-8
-                if ((autoFileType[0] == 255) && (autoFileType[1] == 254))
+                if ((autoFileType[0] == 255) && (autoFileType[1] == 254) && ((autoFileType[2] != 0) || (autoFileType[3] != 0)))
                     return Encoding.GetEncoding(1200);
                 else if ((autoFileType[0] == 254) && (autoFileType[1] == 255))
                     return Encoding.GetEncoding(1201);
