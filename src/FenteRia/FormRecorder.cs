@@ -205,9 +205,9 @@ namespace FenteRia
             if (BtnStopSpeedGrab.Enabled)
                 this.BtnStopSpeedGrab_Click(null, null);
         }
-        public unsafe void ResumeFromSuspend()
+        public void ResumeFromSuspend()
         {
-            Module1.PostMessageW((HWND__*)((void*)this.Handle), 0x0504, 0, 0);
+            NativeMethods.PostMessageW(this.Handle, 0x0504, 0, 0);
         }
          
         public void GetUSBHostInfo(

@@ -201,15 +201,10 @@ namespace FenteRia
         }
     }
 
-    /// <summary>Win32 window handle</summary>
-    public struct HWND__
-    {
-    }
-
     /// <summary>Win32 functions</summary>
-    public static class Module1
+    public static class NativeMethods
     {
         [DllImport("user32.dll")]
-        public static extern unsafe Int32 PostMessageW(HWND__* hWnd, UInt32 Msg, UInt32 wParam, Int32 lParam);
+        public static extern Int32 PostMessageW(IntPtr hWnd, UInt32 Msg, UInt32 wParam, Int32 lParam);
     }
 }
