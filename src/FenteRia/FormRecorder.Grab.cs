@@ -285,16 +285,16 @@ namespace FenteRia
         #endregion
 
         #region --- Frame rate / CPU loading ---
-        // frames received per second since the grab started; fTotalMicroSecBase : the milli seconds since then
-        private float CalcuateFrameRate(ref float fTotalMicroSecBase)
+        // frames received per second since the grab started; fTotalMilliSecBase : the milli seconds since then
+        private float CalcuateFrameRate(ref float fTotalMilliSecBase)
         {
             m_i32EndTime = Environment.TickCount;
-            fTotalMicroSecBase = (float)(m_i32EndTime - m_i32StartTime);
-            if (0 >= fTotalMicroSecBase)
+            fTotalMilliSecBase = (float)(m_i32EndTime - m_i32StartTime);
+            if (0 >= fTotalMilliSecBase)
             {
                 return 0;
             }
-            return (float)(m_dwProcessFrameCount * 1000.0 / fTotalMicroSecBase);
+            return (float)(m_dwProcessFrameCount * 1000.0 / fTotalMilliSecBase);
         }
 
         private void UpdateReceiveFrameRate(String strFrameRate)

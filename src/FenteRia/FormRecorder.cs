@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 using System.Diagnostics;
 
@@ -980,21 +979,21 @@ namespace FenteRia
         public string VideoFilePath { get { return m_video_file_path; } }
 
         #region --- event handler ---
-        protected void raise_SaveVideoPrepare(object value0, System.EventArgs value1)
+        protected void raise_SaveVideoPrepare(object sender, System.EventArgs e)
         {
-            System.EventHandler e = SaveVideoPrepare;
-            if (e != null)
+            System.EventHandler handler = SaveVideoPrepare;
+            if (handler != null)
             {
-                e(value0, value1);
+                handler(sender, e);
             }
         }
 
-        protected void raise_SaveVideoDone(object value0, System.EventArgs value1)
+        protected void raise_SaveVideoDone(object sender, System.EventArgs e)
         {
-            System.EventHandler e = SaveVideoDone;
-            if (e != null)
+            System.EventHandler handler = SaveVideoDone;
+            if (handler != null)
             {
-                e(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -1052,7 +1051,7 @@ namespace FenteRia
             {
                 if (0 != m_bIsModifyResolution)
                 {
-                    if (((UInt32)0) == m_dwShowFrameCount)
+                    if (0 == m_dwShowFrameCount)
                     {
                         this.PBImageView.AutoZoom = true;
                         m_bIsModifyResolution = 0;
@@ -1060,7 +1059,7 @@ namespace FenteRia
                 }
                 else
                 {
-                    if (((UInt32)1) == m_dwShowFrameCount)
+                    if (1 == m_dwShowFrameCount)
                     {
                         this.PBImageView.AutoZoom = false;
                     }
@@ -1088,9 +1087,9 @@ namespace FenteRia
         private void ReCalculateShowInfoBase(ref float fTotalSec, ref float fFrameRate)
         {
             float fTotalSecBase;
-            float fTotalMicroSecBase = 0;
-            fFrameRate = this.CalcuateFrameRate(ref fTotalMicroSecBase);
-            fTotalSecBase = (float)(fTotalMicroSecBase / 1000.0);
+            float fTotalMilliSecBase = 0;
+            fFrameRate = this.CalcuateFrameRate(ref fTotalMilliSecBase);
+            fTotalSecBase = (float)(fTotalMilliSecBase / 1000.0);
             fTotalSec = fTotalSecBase;
             if (0.5 < fTotalSecBase) // 0.5 s
             {
@@ -1119,7 +1118,7 @@ namespace FenteRia
             Int32 iDividBaseBack;
             Int32 iDividBasePlusOne;
             Int32 iDividBaseHumanEye;
-            fShowFrameRate = (float)((float)m_dwShowFrameCount / (float)fTime * 1000);
+            fShowFrameRate = (float)m_dwShowFrameCount / fTime * 1000;
             iDividBaseHumanEye = (Int32)(fFrameRate / 30 + 1);
             if (30 < fShowFrameRate)
             {
@@ -1202,18 +1201,18 @@ namespace FenteRia
 
         private void ReCalculateFrameDividBase()
         {
-            float fTotalSecBase = 0, fFrameRate;
+            float fTotalMilliSecBase = 0, fFrameRate;
 
             if (0 == SetDisplaySkipFramesRangeBy_CpuLoading())
             {
-                fFrameRate = CalcuateFrameRate(ref fTotalSecBase);
+                fFrameRate = CalcuateFrameRate(ref fTotalMilliSecBase);
                 if (60 < fFrameRate)
                 {
-                    TryToMeetHumanEye(fFrameRate, fTotalSecBase);
+                    TryToMeetHumanEye(fFrameRate, fTotalMilliSecBase);
                 }
                 else
                 {
-                    TryToGetHigherFrameRate(fFrameRate, fTotalSecBase);
+                    TryToGetHigherFrameRate(fFrameRate, fTotalMilliSecBase);
                 }
             }
             m_uSkipFramesCount = 1;
@@ -1289,7 +1288,7 @@ namespace FenteRia
                                         i32Width, i32Height);
 
                 int i32MaxFrame;
-                i32MaxFrame = (int)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width * m_i32Pixel + 1024));
+                i32MaxFrame = (int)CalculateMaxRecordFrames((UInt32)(i32Height * i32Width * m_i32Pixel + FRAME_EXTRA_SIZE));
                 m_i32MaxFrame = i32MaxFrame;
 
                 textBoxMaxFrameNumber.Text = i32MaxFrame.ToString();
@@ -1604,13 +1603,12 @@ namespace FenteRia
             string strGain;
             Int32 iIndex;
             Int32 i32Gain;
-            IUSBCamera.biCamera a_camera = m_biCamera;
             i32Index = this.comboBoxGain.SelectedIndex;
             strGain = this.comboBoxGain.Text;
             i32Gain = Convert.ToInt32(strGain);
-            if (null != a_camera)
+            if (null != m_biCamera)
             {
-                a_camera.SetGain(i32Gain);
+                m_biCamera.SetGain(i32Gain);
             }
         }
         #endregion --- Gain Setting function ---
@@ -1628,7 +1626,7 @@ namespace FenteRia
         // Dispose
         // -------------------------------------------------------------
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions] 
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsForceCleanLevel)
+        protected override void Dispose(bool bIsForceCleanLevel)
         {
             if(bIsForceCleanLevel)
             {
@@ -1661,7 +1659,7 @@ namespace FenteRia
             i32SettingAutoShotSpeed = GetSettingAutoShotSpeed();
             if (0 < i32SettingAutoShotSpeed)
             {
-                i32AutoShotPeriod = 1000000 / (Int32)i32SettingAutoShotSpeed;
+                i32AutoShotPeriod = 1000000 / i32SettingAutoShotSpeed;
                 if ((0 < i32AutoShotPeriod) && (i32SettingExposureTime >= i32AutoShotPeriod))
                 {
                     MessageBox.Show("Exposure time is longer then auto shot time period!" + (char)(0x0a) + "Please reduce exposure time or auto shot FPS!!", "Error");
@@ -1771,7 +1769,7 @@ namespace FenteRia
             i32AutoShotPeriod = 0;
             if (0 < i32SettingAutoShotSpeed)
             {
-                i32AutoShotPeriod = 1000000 / (Int32)i32SettingAutoShotSpeed;
+                i32AutoShotPeriod = 1000000 / i32SettingAutoShotSpeed;
             }
             if (i32AutoShotPeriod > i32SettingExposureTime)
             {
@@ -1877,13 +1875,12 @@ namespace FenteRia
                 UInt32 u32Skip;
                 Int32 i32Where;
                 Int32 i32BufferFullCount;
-                object[] objinArguments;
                 Bitmap imageBMP;
 
                 if (C_BV_CyUSB_ImageStreamRingBuffer_IsAvailable(m_pRingBufferImage))
                 {
                     Int32 i32BufferInCnt;
-                    i32BufferInCnt = *(int*)((byte*)m_pRingBufferImage + 12);
+                    i32BufferInCnt = m_pRingBufferImage->m_i32FullCount;
                     s_uDisplaySkipFramesCount = s_uDisplaySkipFramesCount + 1;
                     u32Skip = (UInt32)i32BufferInCnt >> 1;
                     if (s_uDisplaySkipFramesCount < u32Skip)
@@ -1928,9 +1925,7 @@ namespace FenteRia
                       
                         if (null != imageBMP)
                         {
-                            objinArguments = new object[1];
-                            objinArguments[0] = imageBMP;
-                            this.Invoke(new UpdateImageCallback(this.UpdateImage), objinArguments);
+                            this.Invoke(new UpdateImageCallback(this.UpdateImage), imageBMP);
                             m_dwShowFrameCount = m_dwShowFrameCount + 1;
                         }
                         // need after out data ptr (OutPtr) done and copy image buffer done, to call below function to clean
