@@ -537,7 +537,7 @@ namespace FenteRia
                         {
                             Bitmap bmp_src = m_video_item.GetImage(frame_id);
                             Image.GetThumbnailImageAbort call_back = new Image.GetThumbnailImageAbort(ThumbnailCallback);
-                            m_frame_items[frame_id].Image = (Bitmap)bmp_src.GetThumbnailImage(120, 120, call_back, (IntPtr)0);
+                            m_frame_items[frame_id].Image = (Bitmap)bmp_src.GetThumbnailImage(120, 120, call_back, IntPtr.Zero);
 
                             if (bmp_src != null) bmp_src.Dispose();
                         }
@@ -732,10 +732,9 @@ namespace FenteRia
         private void TSMISetA_Click(object sender, EventArgs e)
         {
             int id = m_video_info.NowItem;
-            FenteRiaControl.biHiVideoItem video = m_video_item;
-            if (id <= video.EndFrame)
+            if (id <= m_video_item.EndFrame)
             {
-                video.StartFrame = id;
+                m_video_item.StartFrame = id;
                 CTRLTopInfo.StartTick = m_video_item.StartFrame - m_skip_now * m_now_page;
             }
         }
@@ -743,21 +742,18 @@ namespace FenteRia
         private void TSMISetB_Click(object sender, EventArgs e)
         {
             int id = m_video_info.NowItem;
-            FenteRiaControl.biHiVideoItem video = m_video_item;
-            if (id >= video.StartFrame)
+            if (id >= m_video_item.StartFrame)
             {
-                video.EndFrame = id;
+                m_video_item.EndFrame = id;
                 CTRLTopInfo.EndTick = m_video_item.EndFrame - m_skip_now * m_now_page;
             }
         }
 
         private void TSMISetSelectionRange_Click(object sender, EventArgs e)
         {
-            int start_id = m_select_start_frame;
-            int end_id = m_select_end_frame;
-            if (start_id >= 0 && end_id >= 0)
+            if (m_select_start_frame >= 0 && m_select_end_frame >= 0)
             {
-                m_video_item.StartFrame = start_id;
+                m_video_item.StartFrame = m_select_start_frame;
                 m_video_item.EndFrame = m_select_end_frame;
                 int base_id = m_skip_now * m_now_page;
                 CTRLTopInfo.StartTick = m_video_item.StartFrame - base_id;
@@ -767,8 +763,7 @@ namespace FenteRia
 
         private void TSMISetRangeSelected_Click(object sender, EventArgs e)
         {
-            FenteRiaControl.biHiVideoItem video = m_video_item;
-            m_frame_items.SelectRange(video.StartFrame, video.EndFrame);
+            m_frame_items.SelectRange(m_video_item.StartFrame, m_video_item.EndFrame);
 
             m_select_start_frame = m_video_item.StartFrame;
             m_select_end_frame = m_video_item.EndFrame;
@@ -783,8 +778,7 @@ namespace FenteRia
 
         private void TSMISetAsZero_Click(object sender, EventArgs e)
         {
-            FenteRiaControl.biVideoInfo info = m_video_info;
-            info.ZeroItem = info.NowItem;
+            m_video_info.ZeroItem = m_video_info.NowItem;
 
             UpdateFrameItems();
         }

@@ -308,8 +308,7 @@ namespace FenteRia
 
         private void NUDFrameRate_ValueChanged(object sender, EventArgs e)
         {
-            decimal value = NUDFrameRate.Value;
-            m_frame_rate = (int)value;
+            m_frame_rate = (int)NUDFrameRate.Value;
         }
 
         #endregion

@@ -701,13 +701,11 @@ namespace FenteRia
                 }
                 else
                 {
-                    int range_start = m_save_form.RangeStart;
-                    m_save_start = range_start;
-                    int range_end = m_save_form.RangeEnd;
-                    m_save_end = range_end;
+                    m_save_start = m_save_form.RangeStart;
+                    m_save_end = m_save_form.RangeEnd;
 
                     // update range
-                    m_now_video.StartFrame = range_start;
+                    m_now_video.StartFrame = m_save_start;
                     m_now_video.EndFrame = m_save_end;
                 }
 
@@ -732,11 +730,10 @@ namespace FenteRia
                             break;
                         }
                 }
-                string file_path = m_save_form.FileDlgFileName;
-                m_save_path = file_path;
+                m_save_path = m_save_form.FileDlgFileName;
                 if (m_save_type == SaveType.BMP)
                 {
-                    m_save_path = m_save_path.Substring(0, file_path.Length - 4);
+                    m_save_path = m_save_path.Substring(0, m_save_path.Length - 4);
                 }
 
                 TSSLState.Text = "Save Video...";
@@ -810,8 +807,7 @@ namespace FenteRia
                 m_working_view.TopLevel = false;
                 m_working_view.Visible = true;
                 m_working_view.InitialVideo(form_view.VideoItem, form_view.VideoInfo);
-                FormWorkingView view = m_working_view;
-                PNLWorkingMain.Controls.Add(view);
+                PNLWorkingMain.Controls.Add(m_working_view);
 
                 TabCMain.SelectedIndex = 2;
             }
@@ -937,20 +933,12 @@ namespace FenteRia
             {
                 Point location = this.Location;
                 Size size = this.Size;
-                Point new_preview_point = new Point(location.X + size.Width + 10, location.Y + 50);
-
-                Point location_new = new_preview_point;
-                Size size_new = m_preview_form.Size;
-                Rectangle area = new Rectangle(location_new, size_new);
+                Point location_new = new Point(location.X + size.Width + 10, location.Y + 50);
+                Rectangle area = new Rectangle(location_new, m_preview_form.Size);
 
                 if (screen.Contains(area) == false)
                 {
-                    Point location_ext = this.Location;
-                    Point location_old = this.Location;
-                    int y = location_ext.Y - m_preview_form.Height;
-                    Point point_y0 = new Point(location_old.X, this.Height + y);
-
-                    location_new = point_y0;
+                    location_new = new Point(location.X, this.Height + location.Y - m_preview_form.Height);
                 }
 
                 m_preview_form.Location = location_new;
@@ -1035,13 +1023,13 @@ namespace FenteRia
             {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("select * from Win32_VideoController")))
                 using (ManagementObjectCollection results = searcher.Get())
-                foreach (ManagementObject obj3 in results)
+                foreach (ManagementObject video_controller in results)
                 {
                     if ("" != pszDisplayInfo)
                     {
                         pszDisplayInfo += "\n                  ";
                     }
-                    pszDisplayInfo += (string)obj3["Name"];
+                    pszDisplayInfo += (string)video_controller["Name"];
                 }
             }
             catch (Exception)

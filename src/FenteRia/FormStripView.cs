@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using FenteRiaControl;
 
@@ -192,7 +191,7 @@ namespace FenteRia
 			}
 		}
 
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
@@ -213,10 +212,9 @@ namespace FenteRia
 
 		private void DisposeInternal()
 		{
-			IContainer container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				container.Dispose();
+				this.components.Dispose();
 			}
 		}
 
@@ -302,19 +300,16 @@ namespace FenteRia
 
 		public void Load(string video_file, string ext_file)
 		{
-			biHiVideoItem videoItem = this.m_video_item;
-			videoItem.ReadBuffert(video_file);
-			videoItem.ReadExtraInfo(ext_file);
+			this.m_video_item.ReadBuffert(video_file);
+			this.m_video_item.ReadExtraInfo(ext_file);
 			this.m_video_info.NowItem = 0;
 			this.m_video_info.ZeroItem = this.m_video_item.ZeroFrame;
 			this.LLTitle.Text = video_file;
-			this.LLFileInfo.Text = string.Format("Lenth : \r\n   {0}\r\nFrame Rate : \r\n   {1} fps\r\nImage Size : \r\n   {2}X{3}", new object[]
-			{
+			this.LLFileInfo.Text = string.Format("Lenth : \r\n   {0}\r\nFrame Rate : \r\n   {1} fps\r\nImage Size : \r\n   {2}X{3}",
 				this.m_video_item.FrameNumber,
 				this.m_video_item.FrameRate,
 				this.m_video_item.ImageSize.Width,
-				this.m_video_item.ImageSize.Height
-			});
+				this.m_video_item.ImageSize.Height);
 			this.CTRLFrameList.InitialFrameItems(this.m_video_item, this.m_video_info);
 		}
 

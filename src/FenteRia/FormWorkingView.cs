@@ -59,11 +59,9 @@ namespace FenteRia
 
         void SaveComment(int id)
         {
-            biHiVideoItem item = m_video_item;
-
-            if (item != null)
+            if (m_video_item != null)
             {
-                if (id >= 0 && id < item.FrameNumber)
+                if (id >= 0 && id < m_video_item.FrameNumber)
                 {
                     m_video_item.Comments[id] = TBComment.Text;
                 }
@@ -72,16 +70,14 @@ namespace FenteRia
 
         void UpdateImage(int id)
         {
-            biHiVideoItem item = m_video_item;
-
-            if (item != null)
+            if (m_video_item != null)
             {
                 if (id != m_now_id)
                 {
-                    if (id >= item.StartFrame && id <= item.EndFrame)
+                    if (id >= m_video_item.StartFrame && id <= m_video_item.EndFrame)
                     {
                         m_now_id = id;
-                        item.UpdateImage(id);
+                        m_video_item.UpdateImage(id);
                         PBImage.Image = m_video_item.NowImage;
                         TBComment.Text = m_video_item.Comments[m_now_id];
 
@@ -104,10 +100,9 @@ namespace FenteRia
 
         void UpdateRangeInfo()
         {
-            biHiVideoItem video_item = m_video_item;
             int zero_item = m_video_info.ZeroItem;
 
-            LLRangeInfo.Text = string.Format("A : {0}\r\nB : {1}", video_item.StartFrame - zero_item, video_item.EndFrame - zero_item);
+            LLRangeInfo.Text = string.Format("A : {0}\r\nB : {1}", m_video_item.StartFrame - zero_item, m_video_item.EndFrame - zero_item);
         }
 
         void UpdatePBImage()
@@ -120,21 +115,18 @@ namespace FenteRia
                 {
                     Size view_size = PBImage.ClientSize;
                     double len = view_size.Width << 1;
-                    int k_length = (int)(len / PBImage.Scale);
+                    int cross_length = (int)(len / PBImage.Scale);
 
-                    Color color = Color.Cyan;
-                    Color ColorA = Color.FromArgb(100, color);
+                    Color color = Color.FromArgb(100, Color.Cyan);
 
-                    PBImage.PaintItems.Add(new HQ.Controls.hqGridPictureBox.PaintCross(m_cross_pt, k_length, ColorA, 1));
+                    PBImage.PaintItems.Add(new HQ.Controls.hqGridPictureBox.PaintCross(m_cross_pt, cross_length, color, 1));
                 }
             }
 
-            int id = m_now_id;
-            if (id >= 0)
+            if (m_now_id >= 0)
             {
-                ulong timestamp = m_video_item.GetTimeStamp(id);
-                string stamp_str = string.Format("{0:D2}.{1:D2}", (int)(timestamp / 1000000), (int)(timestamp / 10000 % 100));
-                lblTimeStamp.Text = stamp_str;
+                ulong timestamp = m_video_item.GetTimeStamp(m_now_id);
+                lblTimeStamp.Text = string.Format("{0:D2}.{1:D2}", (int)(timestamp / 1000000), (int)(timestamp / 10000 % 100));
             }
 
             PBImage.Invalidate();
@@ -193,12 +185,11 @@ namespace FenteRia
             CTRLTimeLine.BookMarks.Clear();
 
 
-            biHiVideoItem item = m_video_item;
-            if (item.BookMarks.Length > 0)
+            if (m_video_item.BookMarks.Length > 0)
             {
                 for (int i = 0; i < m_video_item.BookMarks.Length; i++)
                 {
-                    if (item.BookMarks[i])
+                    if (m_video_item.BookMarks[i])
                     {
                         CTRLTimeLine.BookMarks.Add(i);
                     }
@@ -252,32 +243,27 @@ namespace FenteRia
                 }
 
                 int out_id = new_id;
-                ControlWorkingTimeLine cctl = CTRLTimeLine;
-                if (new_id >= cctl.StartFrame && new_id < cctl.EndFrame)
+                if (new_id >= CTRLTimeLine.StartFrame && new_id < CTRLTimeLine.EndFrame)
                 {
                     UpdateImage(new_id);
                 }
                 else if (CBRepeat.Checked)
                 {
-                    ControlWorkingTimeLine nCTL = CTRLTimeLine;
-
-                    int now = m_now_id;
-
-                    if (now == nCTL.StartFrame)
+                    if (m_now_id == CTRLTimeLine.StartFrame)
                     {
-                        out_id = nCTL.EndFrame;
+                        out_id = CTRLTimeLine.EndFrame;
                     }
-                    else if (now == nCTL.EndFrame )
+                    else if (m_now_id == CTRLTimeLine.EndFrame )
                     {
-                        out_id = nCTL.StartFrame;
+                        out_id = CTRLTimeLine.StartFrame;
                     }
-                    else if (new_id > nCTL.EndFrame)
+                    else if (new_id > CTRLTimeLine.EndFrame)
                     {
-                        out_id = nCTL.EndFrame;
+                        out_id = CTRLTimeLine.EndFrame;
                     }
-                    else if (new_id < nCTL.StartFrame)
+                    else if (new_id < CTRLTimeLine.StartFrame)
                     {
-                        out_id = nCTL.StartFrame;
+                        out_id = CTRLTimeLine.StartFrame;
                     }
                     UpdateImage(out_id);
                 }
@@ -342,7 +328,7 @@ namespace FenteRia
             if (!m_stop_timer)
             {
                 long ticks = DateTime.Now.Ticks;
-                double new_diff_sec = (ticks - m_ticks) / (10.0 * 1000 * 1000);
+                double new_diff_sec = (ticks - m_ticks) / (double)TimeSpan.TicksPerSecond;
 
                 if (new_diff_sec > 0)
                 {
@@ -355,14 +341,14 @@ namespace FenteRia
                 m_ticks = ticks;
                 this.Invoke(new UpdateImageCallback(this.OnUpdateImage), m_avg_fps);
 
-                double m_interval_sec = m_interval / 1000.0;
-                if (m_avg_update_diff > m_interval_sec)
+                double interval_sec = m_interval / 1000.0;
+                if (m_avg_update_diff > interval_sec)
                 {
                     m_play_timer.Interval = 10;
                 }
                 else
                 {
-                    m_play_timer.Interval = (m_interval_sec - m_avg_update_diff) * 1000;
+                    m_play_timer.Interval = (interval_sec - m_avg_update_diff) * 1000;
                 }
             }
         }
@@ -404,17 +390,15 @@ namespace FenteRia
         private void TrackBarSpeed_ValueChanged(object sender, EventArgs e)
         {
             m_avg_fps = TrackBarSpeed.Value;
-            double m_interval_ms = 1000.0 / TrackBarSpeed.Value;
-            m_interval = m_interval_ms;
+            m_interval = 1000.0 / TrackBarSpeed.Value;
 
-            m_play_timer.Interval = m_interval_ms;
+            m_play_timer.Interval = m_interval;
             ToolTipSpeed.SetToolTip(TrackBarSpeed, TrackBarSpeed.Value.ToString());
         }
 
         private void NUDSkip_ValueChanged(object sender, EventArgs e)
         {
-            decimal v = NUDSkip.Value;
-            m_skip_num = (int)v;
+            m_skip_num = (int)NUDSkip.Value;
         }
         private void BTNBookAdd_Click(object sender, EventArgs e)
         {
@@ -464,19 +448,18 @@ namespace FenteRia
             SaveComment(m_now_id);
 
             int target = m_now_id + 1;
-            biHiVideoItem item = m_video_item;
-            if (target < item.FrameNumber)
+            if (target < m_video_item.FrameNumber)
             {
                 do
                 {
-                    if (item.Comments[target] != "" && m_video_item.Comments[target] != null)
+                    if (m_video_item.Comments[target] != "" && m_video_item.Comments[target] != null)
                     {
                         break;
                     }
                     target++;
-                } while (target < item.FrameNumber);
+                } while (target < m_video_item.FrameNumber);
 
-                if (target < item.FrameNumber)
+                if (target < m_video_item.FrameNumber)
                 {
                     UpdateImage(target);
                 }
@@ -485,13 +468,11 @@ namespace FenteRia
 
         private void BTNSetZero_Click(object sender, EventArgs e)
         {
-            biHiVideoItem item = m_video_item;
-            if (item != null)
+            if (m_video_item != null)
             {
-                int id = m_now_id;
-                if (id >= 0 && id < item.FrameNumber)
+                if (m_now_id >= 0 && m_now_id < m_video_item.FrameNumber)
                 {
-                    m_video_info.ZeroItem = id;
+                    m_video_info.ZeroItem = m_now_id;
                     CTRLTimeLine.ZeroFrame = m_now_id;
 
                     int relative_id = m_now_id - m_video_info.ZeroItem;
@@ -529,10 +510,7 @@ namespace FenteRia
         {
             if (e.Button == MouseButtons.Left)
             {
-                Point posi = e.Location;
-                Point sourcePosi = PBImage.GetImagePointFromPB(posi);
-
-                m_cross_pt = sourcePosi;
+                m_cross_pt = PBImage.GetImagePointFromPB(e.Location);
                 LLLocation.Text = string.Format("{0}, {1}", m_cross_pt.X, m_cross_pt.Y);
 
                 UpdatePBImage();
@@ -543,10 +521,7 @@ namespace FenteRia
         {
             if (e.Button == MouseButtons.Left)
             {
-                Point posi = e.Location;
-                Point sourcePosi = PBImage.GetImagePointFromPB(posi);
-
-                m_cross_pt = sourcePosi;
+                m_cross_pt = PBImage.GetImagePointFromPB(e.Location);
                 LLLocation.Text = string.Format("{0}, {1}", m_cross_pt.X, m_cross_pt.Y);
 
                 UpdatePBImage();
@@ -557,10 +532,7 @@ namespace FenteRia
         {
             if (e.Button == MouseButtons.Left)
             {
-                Point posi = e.Location;
-                Point sourcePosi = PBImage.GetImagePointFromPB(posi);
-
-                m_cross_pt = sourcePosi;
+                m_cross_pt = PBImage.GetImagePointFromPB(e.Location);
                 LLLocation.Text = string.Format("{0}, {1}", m_cross_pt.X, m_cross_pt.Y);
 
                 UpdatePBImage();
