@@ -155,7 +155,7 @@ namespace FenteRia
 			biFrameItem fi = this.m_frame_item;
 			if (fi!=null)
 			{
-				PBImage.BackgroundImage = (Image)fi.Image;
+				PBImage.BackgroundImage = fi.Image;
 				// Construct bitmap
 				int w = PBImage.ClientSize.Width;
 				int h = PBImage.ClientSize.Height;

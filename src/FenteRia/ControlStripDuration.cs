@@ -145,7 +145,7 @@ namespace FenteRia
 					m_client_height);
 				g.FillRectangle(br,rc);
 			}
-            if (br != null) { ((IDisposable)(br)).Dispose(); }
+            if (br != null) { br.Dispose(); }
 		}
 		#endregion
 	}

@@ -162,7 +162,7 @@ namespace FenteRia
 					}
 				}
 			}
-            if (p != null) { ((IDisposable)(p)).Dispose(); }
+            if (p != null) { p.Dispose(); }
 		}
 		#endregion
 	}

@@ -187,12 +187,12 @@ namespace FenteRia
 			for(int gap_id=0;gap_id<gap_count;gap_id++)
 			{
 				// draw gap tick line
-				float x = (float)(gap_id*gap_width);
+				float x = gap_id*gap_width;
 				g.DrawLine(p,x,1, x,6);
 				// draw string
 				RectangleF rc = new RectangleF(x,6,50,12);
 				// number string
-				int number = (int)this.m_skip_frame*gap_id-this.m_zero_frame+this.m_start_frame;
+				int number = this.m_skip_frame*gap_id-this.m_zero_frame+this.m_start_frame;
 				// compute string
 				String line_string = null;
 				if (this.m_show_type==TicksType.Frame)
@@ -201,15 +201,15 @@ namespace FenteRia
 				}
 				else
 				{
-					double time = number/(double)this.m_frame_rate;
+					double time = number/this.m_frame_rate;
 					line_string = time.ToString("0.0000");
 				}
 				g.DrawString(line_string,ft,br,rc,sf);
 			}
-            if (p != null) { ((IDisposable)(p)).Dispose(); }
-            if (br != null) { ((IDisposable)(br)).Dispose(); }
-            if (ft != null) { ((IDisposable)(ft)).Dispose(); }
-            if (sf != null) { ((IDisposable)(sf)).Dispose(); }
+            if (p != null) { p.Dispose(); }
+            if (br != null) { br.Dispose(); }
+            if (ft != null) { ft.Dispose(); }
+            if (sf != null) { sf.Dispose(); }
 		}
 		#endregion
 	}

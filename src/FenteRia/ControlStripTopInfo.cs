@@ -265,12 +265,11 @@ namespace FenteRia
             
 
             #region zero and start to end frame
-            int gap_count = m_frame_per_gap;
-            int frame_count = m_gap_count;
-            int total_frame_count = frame_count * gap_count;
+            int frame_per_gap = m_frame_per_gap;
+            int gap_count = m_gap_count;
+            int total_frame_count = gap_count * frame_per_gap;
 
-            float tmp1 = (m_client_width);
-            float one_frame_width = (float)(((float)(tmp1 / m_gap_count)) / gap_count);
+            float one_frame_width = (float)m_client_width / gap_count / frame_per_gap;
 
             float offset1 = 0;
             float offset2 = m_client_width;
