@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Drawing;
-using System.Reflection;
 
 namespace VELRINIX.InfoFile
 {
@@ -145,14 +144,14 @@ namespace VELRINIX.InfoFile
             {
                 string[] array = m_value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 Point val;
-                int num2 = 0;
-                int num = 0;
+                int x = 0;
+                int y = 0;
                 if (array.Length >= 2)
                 {
-                    int.TryParse(array[0], out num2);
-                    int.TryParse(array[1], out num);
+                    int.TryParse(array[0], out x);
+                    int.TryParse(array[1], out y);
                 }
-                val = new Point(num2, num);
+                val = new Point(x, y);
                 return val;
             }
             set
@@ -166,14 +165,14 @@ namespace VELRINIX.InfoFile
             {
                 string[] array = m_value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 PointF val;
-                double num2 = 0;
-                double num = 0;
+                double x = 0;
+                double y = 0;
                 if (array.Length >= 2)
                 {
-                    double.TryParse(array[0], out num2);
-                    double.TryParse(array[1], out num);
+                    double.TryParse(array[0], out x);
+                    double.TryParse(array[1], out y);
                 }
-                val = new PointF((float)num2, (float)num);
+                val = new PointF((float)x, (float)y);
                 return val;
             }
             set
@@ -327,10 +326,10 @@ namespace VELRINIX.InfoFile
                 string[] array_str = m_value.Split(new char[] { ',', '@' }, StringSplitOptions.RemoveEmptyEntries);
                 if (array_str.Length >= 2)
                 {
-                    int conut = 0;
-                    int.TryParse(array_str[0], out conut);
-                    int[] val = new int[conut];
-                    for (int i = 0; i < conut; ++i)
+                    int count = 0;
+                    int.TryParse(array_str[0], out count);
+                    int[] val = new int[count];
+                    for (int i = 0; i < count; ++i)
                     {
                         int value = 0;
                         int n = i + 1;
@@ -365,10 +364,10 @@ namespace VELRINIX.InfoFile
                 string[] array_str = m_value.Split(new char[] { ',', '@' }, StringSplitOptions.RemoveEmptyEntries);
                 if (array_str.Length >= 2)
                 {
-                    int conut = 0;
-                    int.TryParse(array_str[0], out conut);
-                    double[] val = new double[conut];
-                    for (int i = 0; i < conut; ++i)
+                    int count = 0;
+                    int.TryParse(array_str[0], out count);
+                    double[] val = new double[count];
+                    for (int i = 0; i < count; ++i)
                     {
                         double value = 0;
                         int n = i + 1;
@@ -403,18 +402,18 @@ namespace VELRINIX.InfoFile
                 string[] array_str = m_value.Split(new char[] { ',', '@' }, StringSplitOptions.RemoveEmptyEntries);
                 if (array_str.Length >= 2)
                 {
-                    int conut = 0;
-                    int.TryParse(array_str[0], out conut);
-                    Point[] val = new Point[conut];
-                    for (int i = 0; i < conut; ++i)
+                    int count = 0;
+                    int.TryParse(array_str[0], out count);
+                    Point[] val = new Point[count];
+                    for (int i = 0; i < count; ++i)
                     {
-                        int v = 0, y = 0;
+                        int x = 0, y = 0;
                         int n = i * 2 + 2;
                         if (n < array_str.Length)
                         {
-                            int.TryParse(array_str[n - 1], out v);
+                            int.TryParse(array_str[n - 1], out x);
                             int.TryParse(array_str[n], out y);
-                            Point p = new Point(v, y);
+                            Point p = new Point(x, y);
                             val[i] = p;
                         }
                     }
@@ -431,9 +430,9 @@ namespace VELRINIX.InfoFile
                 for (int i = 0; i < value.Length; ++i)
                 {
                     Point p = value[i];
-                    int x = p.Y;
-                    int y = p.X;
-                    sb.Append(y.ToString() + "," + x.ToString() + ",");
+                    int x = p.X;
+                    int y = p.Y;
+                    sb.Append(x.ToString() + "," + y.ToString() + ",");
                 }
                 m_value = sb.ToString();
             }
@@ -461,7 +460,6 @@ namespace VELRINIX.InfoFile
     }
 
     //키 컬랙션
-    [DefaultMemberAttribute("Item")]
     internal class KeyCollection : Collection<KeyData>
     {
         public KeyCollection() { }
@@ -621,7 +619,6 @@ namespace VELRINIX.InfoFile
     }
 
     //컬랙션
-    [DefaultMemberAttribute("Item")]
     internal class SectionCollection : Collection<SectionData>
     {
         public SectionCollection(IList<SectionData> list) : base(list) { }
@@ -740,15 +737,15 @@ namespace VELRINIX.InfoFile
                 reader = null;
                 //  Unicode      //Unicode Big endian       // utf-8
                 if ((autoFileType[0] == 255) && (autoFileType[1] == 254) && ((autoFileType[2] != 0) || (autoFileType[3] != 0)))
-                    return Encoding.GetEncoding(1200);
+                    return Encoding.Unicode;
                 else if ((autoFileType[0] == 254) && (autoFileType[1] == 255))
-                    return Encoding.GetEncoding(1201);
+                    return Encoding.BigEndianUnicode;
                 else if ((autoFileType[0] == 239) && (autoFileType[1] == 187) && (autoFileType[2] == 191))
                     return Encoding.UTF8;
                 else if ((autoFileType[0] == 0) && (autoFileType[1] == 0) && (autoFileType[2] == 254) && (autoFileType[3] == 255))
                     return Encoding.GetEncoding(12001);
                 else if ((autoFileType[0] == 255) && (autoFileType[1] == 254) && (autoFileType[2] == 0) && (autoFileType[3] == 0))
-                    return Encoding.GetEncoding(12000);
+                    return Encoding.UTF32;
                 else
                     return Encoding.Default;
             }
@@ -913,12 +910,12 @@ namespace VELRINIX.InfoFile
             return result;
         }
         public bool Save(string file) { return Save(file, true); }
-        public bool Save(string file, Encoding encodieng, bool apart_equal_sign)
+        public bool Save(string file, Encoding encoding, bool apart_equal_sign)
         {
-            m_encoding = encodieng;
+            m_encoding = encoding;
             return Save(file, apart_equal_sign);
         }
-        public bool Save(string file, Encoding encodieng) { m_encoding = encodieng; return Save(file, true); }
+        public bool Save(string file, Encoding encoding) { m_encoding = encoding; return Save(file, true); }
         public bool IsSectionExists(string section)
         {
             return (SearchSection(section) == null) ? false : true;
