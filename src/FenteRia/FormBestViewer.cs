@@ -89,16 +89,16 @@ namespace FenteRia
         #region CONSTRUCT / DESTRUCT
         public FormBestViewer()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 this.InitialData();
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
