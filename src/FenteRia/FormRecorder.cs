@@ -1304,9 +1304,9 @@ namespace FenteRia
             int exposure_time;
             int auto_shot_time;
             int interval_time;
-            int idx;
+            int frame_time;
 
-            Int32 i32Fame = Convert.ToInt32(textBoxRecordFrameNumber.Text);
+            Int32 i32Frame = Convert.ToInt32(textBoxRecordFrameNumber.Text);
 
             exposure_time = GetSettingExposureTime();
             auto_shot_time = GetSettingAutoShotSpeed(); // unit : fps
@@ -1317,13 +1317,13 @@ namespace FenteRia
             }
             if (interval_time > exposure_time)
             {
-                idx = interval_time;
+                frame_time = interval_time;
             }
             else
             {
-                idx = exposure_time;
+                frame_time = exposure_time;
             }
-            string strRecordTime = String.Format("~{0:0.0}", (float)i32Fame / (1000000f / idx));
+            string strRecordTime = String.Format("~{0:0.0}", (float)i32Frame / (1000000f / frame_time));
             this.txtRecordTime.Text = strRecordTime;
 
             UpdateTriggerInformation();
@@ -1752,15 +1752,14 @@ namespace FenteRia
             float f32FrameRate;
             int i32TriggerValue;
             int i32TMaxValue;
-            int i32TriggerOkMaxffsetBase;
             int i32PostTriggerFrames;
 
             i32TMaxValue = this.trackBarTirgger.Maximum;
             i32TriggerValue = this.trackBarTirgger.Value;
 
-            i32TriggerOkMaxffsetBase = i32TMaxValue - i32TriggerValue;
+            i32PostTriggerFrames = i32TMaxValue - i32TriggerValue;
             this.textBoxTrigger.Text = i32TriggerValue.ToString();
-            this.textBoxPostTriggerFrames.Text = i32TriggerOkMaxffsetBase.ToString();
+            this.textBoxPostTriggerFrames.Text = i32PostTriggerFrames.ToString();
             int triggerPrecentage = i32TriggerValue * 100 / i32TMaxValue;
             this.textBoxTriggerPrecentage.Text = triggerPrecentage.ToString();
 
@@ -1785,7 +1784,7 @@ namespace FenteRia
             this.textBoxPreTriggerTimes.Text = strPreTriggerInfo;
 
             String strPostTriggerTimes;
-            strPostTriggerTimes = String.Format("~{0:0.0}", (float)i32TriggerOkMaxffsetBase / f32FrameRate);
+            strPostTriggerTimes = String.Format("~{0:0.0}", (float)i32PostTriggerFrames / f32FrameRate);
             this.textBoxPostTriggerTimes.Text = strPostTriggerTimes;
         }
         #endregion
@@ -1841,9 +1840,9 @@ namespace FenteRia
             this.BtnTrigger.Enabled = false;
             string strPreFrames = this.textBoxTrigger.Text;
             string strRecordFrame = this.textBoxRecordFrameNumber.Text;
-            UInt32 u32PreFrmaes; 
-            u32PreFrmaes = (UInt32)Convert.ToInt32(strPreFrames);
-            m_i32ReceiveExtraFrame = Convert.ToInt32(strRecordFrame) - (Int32)u32PreFrmaes;
+            UInt32 u32PreFrames; 
+            u32PreFrames = (UInt32)Convert.ToInt32(strPreFrames);
+            m_i32ReceiveExtraFrame = Convert.ToInt32(strRecordFrame) - (Int32)u32PreFrames;
 
             this.m_bIsTriggerEnable = 1;
             this.progressBarProcess.Visible = true;
