@@ -887,14 +887,12 @@ namespace FenteRia
 
         private void FormBestViewer_FormClosing(object sender, FormClosingEventArgs e)
         {
-            FormRecorder recorder = m_recorder_view;
-
-            switch (recorder.CheckIsEnableClose())
+            switch (m_recorder_view.CheckIsEnableClose())
             {
                 case 0:
                     {
                         // recorder is busy, close and wait
-                        recorder.CloseRecord();
+                        m_recorder_view.CloseRecord();
 
                         m_wait_form.CaptionStr = "Warning!!";
                         m_wait_form.MessageStr = "Application is closing,  please wait....";
@@ -1146,10 +1144,9 @@ namespace FenteRia
         }
         private void BWorkerWaitRecorderFinish_DoWork(object sender, DoWorkEventArgs e)
         {
-            FormRecorder recorder = m_recorder_view;
             #region LOOP
             {
-                switch (recorder.CheckIsEnableClose())
+                switch (m_recorder_view.CheckIsEnableClose())
                 {
                     case 0:
                         {
@@ -1157,7 +1154,7 @@ namespace FenteRia
                             do
                             {
                                 System.Threading.Thread.Sleep(100);
-                            } while (recorder.CheckIsEnableClose() == 0);
+                            } while (m_recorder_view.CheckIsEnableClose() == 0);
                             break;
                         }
                     default:
