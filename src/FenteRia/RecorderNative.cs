@@ -8,16 +8,15 @@ namespace FenteRia
 {
     /// <summary>
     /// FIFO of equal-size image items in unmanaged memory between the grab loop and the display loop.
-    /// The count of items waiting is the int at byte offset 12.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public unsafe struct C_BV_CyUSB_ImageStreamRingBuffer
     {
-        public Int32 m_i32ItemCount;       // offset 0
-        public Int32 m_i32ItemSize;        // offset 4
-        public Int32 m_i32OutIndex;        // offset 8
-        public Int32 m_i32FullCount;       // offset 12 : items waiting
-        public Int32 m_i32InIndex;         // offset 16
+        public Int32 m_i32ItemCount;
+        public Int32 m_i32ItemSize;
+        public Int32 m_i32OutIndex;
+        public Int32 m_i32FullCount;       // items waiting
+        public Int32 m_i32InIndex;
         public Byte* m_pBuffer;
 
         public static C_BV_CyUSB_ImageStreamRingBuffer* Create(Int32 i32ItemCount, Int32 i32ItemSize)
